@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class BuildPositions
+{
+    public UnitType unitType;
+    public Tile[] validTiles;
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class TutorialStep
+{
+	public TutorialStepType stepType;
+
+	public int cinematicToTrigger;
+}
