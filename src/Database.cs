@@ -9,6 +9,7 @@ public class Database : MonoBehaviour
 	public int levelsGained;
 	public int unlockLegend = -1;
 	public bool cloudReady;
+	public bool testFlight;
 	public int maxLevel = 40;
 	public int activeChallengeChapter = -1;
 	public int activeStoryChapter = -1;

@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 [Serializable]
 public class Legend
@@ -26,4 +27,24 @@ public class Legend
 	/// </summary>
 	public int[] perkOrder;
 	public string productID;
+
+	/// <summary>
+	/// Adds XP and levels up while it covers levelUpTable[level-1], as the mission XP bar does;
+	/// each level counts in DB.levelsGained, and at DB.maxLevel the XP left over is dropped.
+	/// </summary>
+	public virtual void awardXP(int amount)
+	{
+		Database DB = (Database)GameObject.Find("DATABASE").GetComponent(typeof(Database));
+		if (level >= DB.maxLevel)
+			return;
+		xp += amount;
+		while (level < DB.maxLevel && xp >= DB.levelUpTable[level - 1])
+		{
+			xp -= DB.levelUpTable[level - 1];
+			level += 1;
+			DB.levelsGained += 1;
+		}
+		if (level >= DB.maxLevel)
+			xp = 0;
+	}
 }

@@ -5,22 +5,6 @@ using UnityEngine.SceneManagement;
 
 public partial class MenuBrain : MonoBehaviour {
 
-	public Transform editDetailsText;
-	public Transform startBattle;
-	public TextMesh[] cancelText;
-	public LayerMask customLegendMask;
-	public int selectedMap = 0;
-	public int[] twoPlayerMaps;
-	public int[] threePlayerMaps;
-	public int[] fourPlayerMaps;
-	public TextMesh[] playerCountText;
-	public Transform missionMapRoot;
-	public bool showLegendSelect = false;
-
-	/// Custom Game Variables /////
-
-	public CustomGameLegendSlot selectedCustomLegend;
-
 	/// <summary>
 	/// Called every frame. Alpha moves by fadeSpeed per second toward 1 while fade is set and
 	/// toward 0 otherwise. The renderer is switched off only once alpha reaches 0, so a faded-out
@@ -443,6 +427,10 @@ public partial class MenuBrain : MonoBehaviour {
 							restoreButtonAnimation.press();
 							restoringPurchases = true;
 							spinny2Renderer.enabled = true;
+							// The store answers on the boosters, in DB.legends order.
+							string[] productIDs = new string[DB.legends.Length];
+							for(int i = 0; i < DB.legends.Length; i++) productIDs[i] = DB.legends[i].productID;
+							Billing.Store.Restore(productIDs, boosters);
 						}
 				
 						else if(objectHit.name == "iCloud") {

@@ -100,6 +100,8 @@ public partial class MenuBrain : MonoBehaviour
             processingRoot.localPosition = new Vector3(processingRoot.localPosition.x, -0.497f, processingRoot.localPosition.z);
             purchaseProcessing = true;
             IAPButtonAnimation.press();
+            // The store answers on this legend's booster.
+            Billing.Store.Purchase(boostButton.name, boosters[(int)validLegendList[selectedLegendSlot]]);
         }
 
     }
@@ -312,6 +314,7 @@ public partial class MenuBrain : MonoBehaviour
             }
         }
         DB_Cloud.save(true);
+        CloudSave.Cloud.Save(DB_Cloud.cloudData);
     }
     
     public virtual void cloudDownloadComplete(List<System.Object> keyList)
@@ -320,6 +323,12 @@ public partial class MenuBrain : MonoBehaviour
 
     public virtual void attemptToGetLatestCloudSave()
     {
+        string cloudSave = CloudSave.Cloud.Load();
+        if (cloudSave != null && cloudSave != string.Empty)
+        {
+            DB_Cloud.load(cloudSave);
+            DB_Cloud.cloudReady = true;
+        }
     }
 
     public virtual void saveAndUpdateCloud()

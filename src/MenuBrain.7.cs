@@ -130,6 +130,21 @@ public partial class MenuBrain : MonoBehaviour
 		return new MenuBrain.StartCustomGameGenerator(this).GetEnumerator();
 	}
 	
+	public virtual IEnumerator startStorySelectSequence()
+	{
+		return new MenuBrain.LoadStoryMenuGenerator(this).GetEnumerator();
+	}
+	
+	public virtual IEnumerator startChallengeSelectSequence()
+	{
+		return new MenuBrain.LoadChallengeMenuGenerator(this).GetEnumerator();
+	}
+	
+	public virtual IEnumerator swipeRight()
+	{
+		return new MenuBrain.SelectNextLegendGenerator(this).GetEnumerator();
+	}
+	
 	public virtual void Main()
 	{
 	}
@@ -728,6 +743,13 @@ public partial class MenuBrain : MonoBehaviour
 			public Enumerator(MenuBrain self)
 			{
 				this.self = self;
+			}
+			
+			// Its steps are lost and nothing creates this generator (cancelToLegendSelect does the
+			// work), so it ends at once.
+			public override bool MoveNext()
+			{
+				return false;
 			}
 		}
 	}

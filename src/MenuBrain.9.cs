@@ -11,10 +11,36 @@ using Random = UnityEngine.Random;
 
 public partial class MenuBrain : MonoBehaviour
 {
-    internal sealed partial class bb : GenericGenerator<WaitForSeconds>
+    internal sealed partial class StartCustomGameGenerator : GenericGenerator<WaitForSeconds>
     {
+        internal MenuBrain self;
+
+        public StartCustomGameGenerator(MenuBrain self)
+        {
+            this.self = self;
+        }
+
+        public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator()
+        {
+            return new bc(self);
+        }
+
         internal sealed partial class bc : GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
         {
+            // jb: the game is valid, jc: loop index, jd: teams counted, je: the menu.
+            internal bool jb;
+
+            internal int jc;
+
+            internal int jd;
+
+            internal MenuBrain je;
+
+            public bc(MenuBrain self)
+            {
+                this.je = self;
+            }
+
             /// <summary>
             /// State 2 resumes after the one-second wait and loads the match scene; state 1 means
             /// the routine has finished.

@@ -278,6 +278,7 @@ public partial class MenuBrain : MonoBehaviour
 		// DB_Cloud is left null when "DATABASE_CLOUD" is absent, and Update checks it before use.
 		if (GameObject.Find("DATABASE_CLOUD")) {
 			DB_Cloud = (Database) GameObject.Find("DATABASE_CLOUD").GetComponent(typeof(Database));
+			attemptToGetLatestCloudSave();
 		}
 
 		cameraLens.orthographicSize = defaultOrthoSize - 1f;
@@ -365,17 +366,18 @@ public partial class MenuBrain : MonoBehaviour
 		// The short wait defers opening the map until after Awake has finished.
 		yield return new WaitForSeconds((0.01f));
 		showMainMenu = false;
-		startStorySelectSequence();
+		StartCoroutine(startStorySelectSequence());
 	}
 
 	public virtual IEnumerator forceChallengeMap() {
 		yield return new WaitForSeconds((0.01f));
 		showMainMenu = false;
-		startChallengeSelectSequence();
+		StartCoroutine(startChallengeSelectSequence());
 	}
 
 	public virtual void Update() {
-		StartCoroutine(executeIAP());
+		// The store's answers arrive on the boosters; processPurchases acts on them.
+		StartCoroutine(processPurchases());
 
 		// The timer climbs to at most 5, so the title and tap prompt only appear when it started
 		// below 10.

@@ -213,6 +213,16 @@ public partial class MotherBrain : MonoBehaviour
 						closeEnough = true;
 					}
 				}
+				else {
+					// No tile to stand on near the target: the turn ends here.
+					this.selectedUnit.turnDone = true;
+					StartCoroutine (this.selectedUnit.freeze (0));
+					this.selectedUnit = null;
+					if (this.nextUnitDelay < 0.1f) {
+						this.nextUnitDelay = 0.1f;
+					}
+					this.bestTarget = null;
+				}
 				if (closeEnough) {
 					// The upper range is raised to 5 only for this search and then set back.
 					this.selectedUnit.attackRange.y = 5;
@@ -504,6 +514,480 @@ public partial class MotherBrain : MonoBehaviour
 							if (this.nextUnitDelay < 0.1f) {
 								this.nextUnitDelay = 0.1f;
 							}
+						}
+					}
+				}
+			}
+		}
+	}
+	
+	/// <summary>
+	/// Fighter AI, for a unit that attacks and captures. Priority order: flee to a medic when hurt,
+	/// attack an enemy or capture a building in reach (preferCapture puts the building first when
+	/// both are), then walk toward the closest enemy or building. Same states as engineerAI.
+	/// </summary>
+	public virtual void standardAI ()
+	{
+		if (this.selectedUnit.state == AIState.waiting) {
+			bool fleeing = false;
+			if (this.selectedUnit.health < this.selectedUnit.fleeThreshold) {
+				this.AIDetermineReachableTiles (20, 1, false);
+				this.AIFindMedic ();
+				if (this.bestTarget) {
+					fleeing = true;
+					this.AIFindBestAttackPosition (1, 3);
+					if (this.bestTile) {
+						this.generatePath (this.bestTile, this.selectedUnit);
+						this.bestTile = this.selectedUnit.truncatePath ();
+					}
+					if (this.bestTile) {
+						this.cameraCenter (this.bestTile.myTransform.position);
+						this.selectedUnit.walkPath ();
+						this.selectedUnit.state = AIState.moving;
+						this.selectedUnit.myTile.unit = null;
+						this.selectedUnit.myTile = this.bestTile;
+						this.bestTile.unit = this.selectedUnit;
+					}
+					else {
+						this.selectedUnit.turnDone = true;
+						StartCoroutine (this.selectedUnit.freeze (0));
+						this.selectedUnit = null;
+						if (this.nextUnitDelay < 0.1f) {
+							this.nextUnitDelay = 0.1f;
+						}
+					}
+					this.bestTarget = null;
+					this.bestCapture = null;
+				}
+			}
+			if (!fleeing) {
+				this.AIDetermineReachableTiles (this.selectedUnit.movementRange, (int)this.selectedUnit.attackRange.y, true);
+				this.AIFindBestTarget (false);
+				this.bestCapture = null;
+				if (this.selectedUnit.canCapture) {
+					if (this.selectedUnit.attackRange.y > 1) {
+						this.AIDetermineReachableTiles (this.selectedUnit.movementRange, 1, true);
+					}
+					this.AIFindBestCapture ();
+				}
+				if (this.bestTarget && this.bestCapture) {
+					if (this.selectedUnit.preferCapture) {
+						this.bestTarget = null;
+					}
+					else {
+						this.bestCapture = null;
+					}
+				}
+				if (this.bestTarget) {
+					this.selectedUnit.defending = false;
+					// A unit that cannot move and act in the same turn attacks from where it stands.
+					if (!this.selectedUnit.canMoveAndAct) {
+						this.selectedUnit.state = AIState.acting;
+						StartCoroutine (this.combat (this.selectedUnit, this.bestTarget, true));
+						this.bestTarget = null;
+					}
+					else {
+						this.AIFindBestAttackPosition ((int)this.selectedUnit.attackRange.y, 3);
+						if (this.bestTile && (this.bestTile != this.selectedUnit.myTile)) {
+							this.cameraCenter (this.bestTile.myTransform.position);
+							this.generatePath (this.bestTile, this.selectedUnit);
+							this.selectedUnit.walkPath ();
+							this.selectedUnit.state = AIState.moving;
+							this.selectedUnit.myTile.unit = null;
+							this.selectedUnit.myTile = this.bestTile;
+							this.bestTile.unit = this.selectedUnit;
+						}
+						else {
+							this.selectedUnit.state = AIState.acting;
+							StartCoroutine (this.combat (this.selectedUnit, this.bestTarget, true));
+							this.bestTarget = null;
+						}
+					}
+				}
+				else {
+					if (this.bestCapture) {
+						this.selectedUnit.defending = false;
+						this.AIFindBestCapturePosition (1);
+						if (this.bestTile && (this.bestTile != this.selectedUnit.myTile)) {
+							this.cameraCenter (this.bestTile.myTransform.position);
+							this.generatePath (this.bestTile, this.selectedUnit);
+							this.selectedUnit.walkPath ();
+							this.selectedUnit.state = AIState.moving;
+							this.selectedUnit.myTile.unit = null;
+							this.selectedUnit.myTile = this.bestTile;
+							this.bestTile.unit = this.selectedUnit;
+						}
+						else {
+							this.selectedUnit.state = AIState.acting;
+							StartCoroutine (this.capture (this.selectedUnit, this.bestCapture.building, true));
+							this.bestCapture = null;
+						}
+					}
+					else {
+						// Nothing in reach: a unit that is not defending walks toward the closest
+						// enemy or building, along a path cut to this turn's move.
+						this.bestTile = null;
+						if (!this.selectedUnit.defending) {
+							this.AIDetermineReachableTiles (40, (int)this.selectedUnit.attackRange.y, false);
+							this.AIFindClosestAnything ();
+							if (this.bestCapture) {
+								this.AIFindBestCapturePosition (1);
+							}
+							else {
+								if (this.bestTarget) {
+									this.AIFindBestAttackPosition ((int)this.selectedUnit.attackRange.y, 3);
+								}
+							}
+						}
+						if (this.bestTile) {
+							this.generatePath (this.bestTile, this.selectedUnit);
+							this.bestTile = this.selectedUnit.truncatePath ();
+						}
+						if (this.bestTile) {
+							this.cameraCenter (this.bestTile.myTransform.position);
+							this.selectedUnit.walkPath ();
+							this.selectedUnit.state = AIState.moving;
+							this.selectedUnit.myTile.unit = null;
+							this.selectedUnit.myTile = this.bestTile;
+							this.bestTile.unit = this.selectedUnit;
+						}
+						else {
+							this.selectedUnit.turnDone = true;
+							StartCoroutine (this.selectedUnit.freeze (0));
+							this.selectedUnit = null;
+							if (this.nextUnitDelay < 0.1f) {
+								this.nextUnitDelay = 0.1f;
+							}
+						}
+						this.bestTarget = null;
+						this.bestCapture = null;
+					}
+				}
+			}
+		}
+		else {
+			// On arrival the action planned in reach is carried out; a walk toward a far goal
+			// kept none, and the turn ends.
+			if (this.selectedUnit.state == AIState.moving) {
+				if (!this.selectedUnit.walkingPath) {
+					if (this.bestTarget) {
+						this.selectedUnit.state = AIState.acting;
+						StartCoroutine (this.combat (this.selectedUnit, this.bestTarget, true));
+						this.bestTarget = null;
+					}
+					else {
+						if (this.bestCapture) {
+							this.selectedUnit.state = AIState.acting;
+							StartCoroutine (this.capture (this.selectedUnit, this.bestCapture.building, true));
+							this.bestCapture = null;
+						}
+						else {
+							this.selectedUnit.turnDone = true;
+							StartCoroutine (this.selectedUnit.freeze (0));
+							this.selectedUnit = null;
+							if (this.nextUnitDelay < 0.1f) {
+								this.nextUnitDelay = 0.1f;
+							}
+						}
+					}
+				}
+			}
+		}
+	}
+	
+	/// <summary>
+	/// The tile the selected unit would best stand on to act on target: its own tile, or a valid
+	/// move target of the last step search, at a plain distance from target within the unit's
+	/// minimum range (1 when that does not fit) and range. A cheaper move scores higher; with a
+	/// threatWeight above 0, each enemy able to strike the tile next turn costs that many steps,
+	/// scaled by the damage the tile's terrain lets through. Null when no tile fits.
+	/// </summary>
+	public virtual Tile AIFindStandingTile (Tile target, int range, int threatWeight)
+	{
+		int minRange = (int)this.selectedUnit.attackRange.x;
+		if ((minRange < 1) || (minRange > range)) {
+			minRange = 1;
+		}
+		Tile bestSpot = null;
+		float bestScore = 0;
+		for (int i = target.r - range; i <= target.r + range; i++) {
+			for (int j = target.c - range; j <= target.c + range; j++) {
+				int distance = Mathf.Abs (i - target.r) + Mathf.Abs (j - target.c);
+				if ((i >= 0) && (i < this.grid.row.Length) && (j >= 0) && (j < this.grid.row [i].column.Length) && (distance >= minRange) && (distance <= range)) {
+					Tile spot = this.grid.row [i].column [j];
+					if (spot && ((spot == this.selectedUnit.myTile) || (spot.validMoveTarget && (spot.moveCost > 0)))) {
+						int cost = 0;
+						if (spot != this.selectedUnit.myTile) {
+							cost = spot.moveCost;
+						}
+						float defence = this.selectedUnit.defenseBonuses [(int)spot.terrain];
+						int threats = 0;
+						if (threatWeight > 0) {
+							for (int k = 0; k < this.masterUnitArray.Length; k++) {
+								Unit enemy = this.masterUnitArray [k];
+								if (enemy && enemy.myTile && enemy.canAttack && !this.isAlly (enemy.faction, this.activeFaction) && this.validTarget (enemy, this.selectedUnit)) {
+									int reach = (int)enemy.attackRange.y;
+									if (enemy.canMoveAndAct) {
+										reach += enemy.movementRange;
+									}
+									if ((Mathf.Abs (enemy.myTile.r - spot.r) + Mathf.Abs (enemy.myTile.c - spot.c)) <= reach) {
+										threats++;
+									}
+								}
+							}
+						}
+						float score = -cost - (threatWeight * threats * defence) - (defence * 0.01f);
+						if ((bestSpot == null) || (score > bestScore)) {
+							bestSpot = spot;
+							bestScore = score;
+						}
+					}
+				}
+			}
+		}
+		return bestSpot;
+	}
+	
+	/// <summary>
+	/// Sets bestTile to where the unit should stand to act on bestTarget from up to range tiles
+	/// away (see AIFindStandingTile; the player's fast actions pass a threatWeight of 0).
+	/// </summary>
+	public virtual void AIFindBestAttackPosition (int range, int threatWeight)
+	{
+		this.bestTile = null;
+		if (this.bestTarget) {
+			this.bestTile = this.AIFindStandingTile (this.bestTarget.myTile, range, threatWeight);
+		}
+	}
+	
+	/// <summary>
+	/// Sets bestTile to the cheapest tile within range of bestCapture (a building, or a cliff for
+	/// the fast cliff attack).
+	/// </summary>
+	public virtual void AIFindBestCapturePosition (int range)
+	{
+		this.bestTile = null;
+		if (this.bestCapture) {
+			this.bestTile = this.AIFindStandingTile (this.bestCapture, range, 0);
+		}
+	}
+	
+	/// <summary>
+	/// Sets bestTarget to the best enemy on a reachable tile that the unit can get in range of. A
+	/// fighter (anyEnemy false) takes only enemies it can attack, scored by its expected damage
+	/// (capped at what the enemy has left) times AI_weight, plus AI_killincentive when the
+	/// highest roll kills. A unit that does not fight (anyEnemy true: doctor, wagon) takes any
+	/// enemy. A cheaper move counts for both. Null when none.
+	/// </summary>
+	public virtual void AIFindBestTarget (bool anyEnemy)
+	{
+		this.bestTarget = null;
+		int bestScore = 0;
+		for (int i = 0; i < this.grid.row.Length; i++) {
+			for (int j = 0; j < this.grid.row [i].column.Length; j++) {
+				Tile tile = this.grid.row [i].column [j];
+				if (tile && tile.reachable && tile.unit && !this.isAlly (tile.unit.faction, this.activeFaction) && (anyEnemy || (this.selectedUnit.canAttack && this.validTarget (this.selectedUnit, tile.unit)))) {
+					Tile spot = this.AIFindStandingTile (tile, (int)this.selectedUnit.attackRange.y, 0);
+					if (spot) {
+						int score = 0;
+						if (spot != this.selectedUnit.myTile) {
+							score = -spot.moveCost;
+						}
+						if (!anyEnemy) {
+							AttackValue weights = this.selectedUnit.attackValues [(int)tile.unit.unitType];
+							this.selectedUnit.calculateDamage (tile.unit, false);
+							int expected = (this.selectedUnit.minPotential + this.selectedUnit.maxPotential) / 2;
+							if (expected > tile.unit.health) {
+								expected = tile.unit.health;
+							}
+							score += (int)(expected * weights.AI_weight);
+							if (this.selectedUnit.maxPotential >= tile.unit.health) {
+								score += weights.AI_killincentive;
+							}
+						}
+						if ((this.bestTarget == null) || (score > bestScore)) {
+							this.bestTarget = tile.unit;
+							bestScore = score;
+						}
+					}
+				}
+			}
+		}
+	}
+	
+	/// <summary>
+	/// Sets bestCapture to the tile of the best building on a reachable tile that is not allied,
+	/// with a free tile next to it: a capture that completes this turn first, then the capture
+	/// damage less the move cost. Null when none.
+	/// </summary>
+	public virtual void AIFindBestCapture ()
+	{
+		this.bestCapture = null;
+		int bestScore = 0;
+		for (int i = 0; i < this.grid.row.Length; i++) {
+			for (int j = 0; j < this.grid.row [i].column.Length; j++) {
+				Tile tile = this.grid.row [i].column [j];
+				if (tile && tile.reachable && tile.building && !this.isAlly (tile.building.faction, this.activeFaction)) {
+					Tile spot = this.AIFindStandingTile (tile, 1, 0);
+					if (spot) {
+						this.selectedUnit.calculateCaptureDamage (tile.building);
+						int score = this.selectedUnit.minPotential;
+						if (spot != this.selectedUnit.myTile) {
+							score -= spot.moveCost;
+						}
+						// A capture that completes this turn outranks any partial one.
+						if (this.selectedUnit.minPotential >= tile.building.health) {
+							score += 1000;
+						}
+						if ((this.bestCapture == null) || (score > bestScore)) {
+							this.bestCapture = tile;
+							bestScore = score;
+						}
+					}
+				}
+			}
+		}
+	}
+	
+	/// <summary>
+	/// Sets bestTarget (an enemy the unit can fight, or any enemy when it does not attack) or
+	/// bestCapture (a building not allied, when it can capture), whichever is the cheapest move
+	/// from a reachable tile, the other null. With preferCapture a building wins a tie.
+	/// storedComparisonScore is minus that move cost (-10000 when nothing is found), so a
+	/// higher score means closer.
+	/// </summary>
+	public virtual void AIFindClosestAnything ()
+	{
+		this.bestTarget = null;
+		this.bestCapture = null;
+		this.storedComparisonScore = -10000;
+		int bestCost = -1;
+		for (int i = 0; i < this.grid.row.Length; i++) {
+			for (int j = 0; j < this.grid.row [i].column.Length; j++) {
+				Tile tile = this.grid.row [i].column [j];
+				if (tile && tile.reachable) {
+					if (tile.unit && !this.isAlly (tile.unit.faction, this.activeFaction) && (!this.selectedUnit.canAttack || this.validTarget (this.selectedUnit, tile.unit))) {
+						Tile spot = this.AIFindStandingTile (tile, (int)this.selectedUnit.attackRange.y, 0);
+						if (spot) {
+							int cost = 0;
+							if (spot != this.selectedUnit.myTile) {
+								cost = spot.moveCost;
+							}
+							if ((bestCost == -1) || (cost < bestCost)) {
+								this.bestTarget = tile.unit;
+								this.bestCapture = null;
+								bestCost = cost;
+							}
+						}
+					}
+					if (this.selectedUnit.canCapture && tile.building && !this.isAlly (tile.building.faction, this.activeFaction)) {
+						Tile spot = this.AIFindStandingTile (tile, 1, 0);
+						if (spot) {
+							int cost = 0;
+							if (spot != this.selectedUnit.myTile) {
+								cost = spot.moveCost;
+							}
+							if ((bestCost == -1) || (cost < bestCost) || ((cost == bestCost) && this.selectedUnit.preferCapture)) {
+								this.bestCapture = tile;
+								this.bestTarget = null;
+								bestCost = cost;
+							}
+						}
+					}
+				}
+			}
+		}
+		if (bestCost != -1) {
+			this.storedComparisonScore = -bestCost;
+		}
+	}
+	
+	/// <summary>
+	/// Sets bestTarget to the ally on a reachable tile, next to a free tile, that the unit can
+	/// assist and gains most: the expected healing (capped at its missing health) times
+	/// AI_weight, less the move cost. With woundedOnly, allies at full health are left out. Null
+	/// when none.
+	/// </summary>
+	public virtual void AIFindBestHealTarget (bool woundedOnly)
+	{
+		this.bestTarget = null;
+		int bestScore = 0;
+		for (int i = 0; i < this.grid.row.Length; i++) {
+			for (int j = 0; j < this.grid.row [i].column.Length; j++) {
+				Tile tile = this.grid.row [i].column [j];
+				if (tile && tile.reachable && tile.unit && (tile.unit != this.selectedUnit) && this.isAlly (tile.unit.faction, this.activeFaction) && this.validAssistTarget (this.selectedUnit, tile.unit) && (!woundedOnly || (tile.unit.health < 100))) {
+					Tile spot = this.AIFindStandingTile (tile, 1, 0);
+					if (spot) {
+						this.selectedUnit.calculateHealing (tile.unit);
+						int expected = (this.selectedUnit.minPotential + this.selectedUnit.maxPotential) / 2;
+						if (expected > (100 - tile.unit.health)) {
+							expected = 100 - tile.unit.health;
+						}
+						int score = (int)(expected * this.selectedUnit.attackValues [(int)tile.unit.unitType].AI_weight);
+						if (spot != this.selectedUnit.myTile) {
+							score -= spot.moveCost;
+						}
+						if ((this.bestTarget == null) || (score > bestScore)) {
+							this.bestTarget = tile.unit;
+							bestScore = score;
+						}
+					}
+				}
+			}
+		}
+	}
+	
+	/// <summary>
+	/// Sets bestTarget to the ally to oil: on a reachable tile next to a free tile, one the unit
+	/// can assist, not oiled already (oiling again only refreshes it), with the highest
+	/// snakeOilPriority, then the cheapest move. Null when none.
+	/// </summary>
+	public virtual void AIFindBestBuffTarget ()
+	{
+		this.bestTarget = null;
+		int bestScore = 0;
+		for (int i = 0; i < this.grid.row.Length; i++) {
+			for (int j = 0; j < this.grid.row [i].column.Length; j++) {
+				Tile tile = this.grid.row [i].column [j];
+				if (tile && tile.reachable && tile.unit && (tile.unit != this.selectedUnit) && this.isAlly (tile.unit.faction, this.activeFaction) && this.validAssistTarget (this.selectedUnit, tile.unit) && (tile.unit.snakeOilTurns <= 0)) {
+					Tile spot = this.AIFindStandingTile (tile, 1, 0);
+					if (spot) {
+						// The priority counts first; the move cost only settles a tie.
+						int score = tile.unit.snakeOilPriority * 1000;
+						if (spot != this.selectedUnit.myTile) {
+							score -= spot.moveCost;
+						}
+						if ((this.bestTarget == null) || (score > bestScore)) {
+							this.bestTarget = tile.unit;
+							bestScore = score;
+						}
+					}
+				}
+			}
+		}
+	}
+	
+	/// <summary>
+	/// Sets bestTarget to the closest ally healer on a reachable tile that can assist the selected
+	/// unit, with a free tile next to it. Null when none.
+	/// </summary>
+	public virtual void AIFindMedic ()
+	{
+		this.bestTarget = null;
+		int bestCost = 0;
+		for (int i = 0; i < this.grid.row.Length; i++) {
+			for (int j = 0; j < this.grid.row [i].column.Length; j++) {
+				Tile tile = this.grid.row [i].column [j];
+				if (tile && tile.reachable && tile.unit && (tile.unit != this.selectedUnit) && tile.unit.healer && this.isAlly (tile.unit.faction, this.activeFaction) && this.validAssistTarget (tile.unit, this.selectedUnit)) {
+					Tile spot = this.AIFindStandingTile (tile, 1, 0);
+					if (spot) {
+						int cost = 0;
+						if (spot != this.selectedUnit.myTile) {
+							cost = spot.moveCost;
+						}
+						if ((this.bestTarget == null) || (cost < bestCost)) {
+							this.bestTarget = tile.unit;
+							bestCost = cost;
 						}
 					}
 				}

@@ -2,42 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-[System.Serializable] public partial class MotherBrain:MonoBehaviour
+public partial class MotherBrain:MonoBehaviour
 {
-    /// <summary>
-    /// Adds mon to faction fact's money (fact is 1-based), animating the cash display only when
-    /// fact is the active faction.
-    /// </summary>
-    IEnumerator gainMoney(int mon, int fact)
-    {
-    	// Factions other than the active one get the coin sound and the money straight away,
-    	// without the cash display animation.
-    	if (activeFaction != fact)
-        {
-        	soundPool.Play(39);
-        }
-        else 
-        {
-        	yield return new WaitForSeconds(0.5f);
-        	soundPool.Play(39);
-	        cashText[2].text = "+$"+mon.ToString();
-	    	cashText[3].text = cashText[2].text;
-	    	cashRenderers[0].enabled = false;
-	    	cashRenderers[1].enabled = false;
-	    	cashRenderers[2].enabled = true;
-	    	cashRenderers[3].enabled = true;
-	    	cashAnimator.Play ("pulse", 0, 0);
-	        yield return new WaitForSeconds(0.6f);
-	    	cashRenderers[0].enabled = true;
-	    	cashRenderers[1].enabled = true;
-	    	cashRenderers[2].enabled = false;
-	    	cashRenderers[3].enabled = false;
-	    }
-    	// Money is credited only after the pulse animation, so giveGold's starting display shows
-    	// the balance before this turn's income.
-    	money[fact-1] += mon;
-    }
-    
     /// <summary>
     /// Start-of-turn routine for the active faction: pays income, applies graveyard, regen and
     /// wagon healing one unit at a time with camera focus, then autosaves the match for human
@@ -178,7 +144,7 @@ using System.Collections.Generic;
     	// challenge or custom game is running.
     	if (players[activeFaction-1] == PlayerStatus.player)
     	{
-    		if (DB.activeStoryChapter != StoryChapter.none)
+    		if (DB.activeStoryChapter != -1)
     		{
     			yield return new WaitForSeconds(1.5f);
         		// saveMap waits 0.05 s before writing DB.editorMap, so this 0.1 s pause must stay
@@ -188,7 +154,7 @@ using System.Collections.Generic;
         		PlayerPrefs.SetString("SuspendStory", DB.editorMap);
         		PlayerPrefs.Save();
 			}
-			else if (DB.activeChallengeChapter != ChallengeChapter.none)
+			else if (DB.activeChallengeChapter != -1)
 			{
 				yield return new WaitForSeconds(1.5f);
 	    		StartCoroutine(saveMap());
@@ -302,7 +268,7 @@ using System.Collections.Generic;
     /// buildings, units, day flag, cinematic tiles, defenders, snake oil, faction data and match
     /// info.
     /// </summary>
-    IEnumerator saveMap()
+    public virtual IEnumerator saveMap()
     {
 		yield return new WaitForSeconds(0.05f);
 		string chunkTerrain = string.Empty;
@@ -464,16 +430,4 @@ using System.Collections.Generic;
     	
     	DB.editorMap = chunkTerrain; 	
     }
-    
-    IEnumerator brainAi(bool AItriggered)
-    {
-    	if (AItriggered == true)
-    	{
-    		yield return new WaitForSeconds(3.0f);
-    		// After a 3 s delay, activeFaction is set to handicap.Length before nextTurn is
-    		// called.
-    		activeFaction = handicap.Length;
-			nextTurn();
-		}
-	}
 }

@@ -10,8 +10,53 @@ public partial class MotherBrain : MonoBehaviour
 {
     internal sealed partial class bv : GenericGenerator<WaitForSeconds>
     {
+        internal Unit attacker;
+
+        internal Unit defender;
+
+        internal bool aiTriggered;
+
+        internal MotherBrain brain;
+
+        public bv(Unit attacker, Unit defender, bool AItriggered, MotherBrain self_)
+        {
+            this.attacker = attacker;
+            this.defender = defender;
+            aiTriggered = AItriggered;
+            brain = self_;
+        }
+
+        public override IEnumerator<WaitForSeconds> GetEnumerator()
+        {
+            return new bw(attacker, defender, aiTriggered, brain);
+        }
+
         internal sealed partial class bw : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
         {
+            // mr, ms: facing and animator loop indices; mt: the heal amount; mu: the healer; mv: the
+            // healed unit; mw: AI triggered; mx: the brain.
+            internal int mr;
+
+            internal int ms;
+
+            internal int mt;
+
+            internal Unit mu;
+
+            internal Unit mv;
+
+            internal bool mw;
+
+            internal MotherBrain mx;
+
+            public bw(Unit attacker, Unit defender, bool AItriggered, MotherBrain self_)
+            {
+                mu = attacker;
+                mv = defender;
+                mw = AItriggered;
+                mx = self_;
+            }
+
             /// <summary>
             /// Heal sequence driven as a coroutine state machine: the first call runs the setup,
             /// and each later state resumes after the wait it yielded. State 1 is the finished
@@ -1038,6 +1083,13 @@ public partial class MotherBrain : MonoBehaviour
             {
                 qg = win;
                 qh = self_;
+            }
+
+            // The body of this victoryScreen copy is not in the sources: it yields nothing.
+            // victoryScreen (MotherBrain.11.cs) is the one that runs.
+            public override bool MoveNext()
+            {
+                return false;
             }
         }
     }

@@ -796,5 +796,12 @@ public partial class MotherBrain : MonoBehaviour
 			StartCoroutine (saveMap ());
 		
 	}
+	
+	public virtual bool validRoadConnection (Tile whichTile)
+	{
+		// The same rule as the menu's map preview: a road links to roads and to bridges, which are
+		// water with variant 2.
+		return (whichTile.terrain == TerrainType.road || (whichTile.terrain == TerrainType.water && whichTile.variant == 2));
+	}
 
 }

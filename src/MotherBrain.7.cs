@@ -529,60 +529,6 @@ public partial class MotherBrain : MonoBehaviour {
 			}
 		}
 	}
-	/// <summary>
-	/// Runs as a coroutine. It finishes every unit of the active faction, lets producing buildings
-	/// spawn units, applies regeneration, then passes the turn on. The yields spread these steps
-	/// over frames so each one shows.
-	/// </summary>
-	public virtual IEnumerator endTurn(bool AItriggered){
-		for(var i = 0; i < masterUnitArray.Length; i++){
-			if(masterUnitArray[i])
-			if(masterUnitArray[i].faction == activeFaction){
-				masterUnitArray[i].turnDone = true;
-				yield return new WaitForEndOfFrame ();
-				StartCoroutine(masterUnitArray[i].freeze(0));
-				updateAvailableUnitCount();
-			}
-		}
-		for(var i = 0; i < buildings.Length; i++){
-			if(buildings[i])
-			if(buildings[i].faction == activeFaction && buildings[i].producing){
-				buildings[i].updateProduct();
-				yield return new WaitForSeconds(0.078f);
-				if(buildings[i].product != null){
-					var builtUnit = buildings[i].createUnit((int) playerControlsIndex[activeFaction - 1] - 1);
-					if(builtUnit) tallyUnit(builtUnit);
-				}
-			}
-		}
-		for(var i = 0; i < masterUnitArray.Length; i++){
-			if(masterUnitArray[i]){
-			if(masterUnitArray[i].faction == activeFaction){
-				if(masterUnitArray[i].regeneration > 0){
-					// Regeneration is applied as negative damage.
-					masterUnitArray[i].takeDamage(-masterUnitArray[i].regeneration, 3);
-					yield return new WaitForEndOfFrame ();
-				}
-			}
-			}
-		}
-		// Factions cycle from 1 to numOfFactions and back to 1.
-		activeFaction++;
-		if(activeFaction > numOfFactions)
-			activeFaction = 1;
-		if(players[activeFaction - 1] == PlayerStatus.AI){
-			AI ();
-		}
-		selectedUnit = null;
-		selectedTile = null;
-		selectingEnemy = false;
-		clearReachable ();
-		clearSteps();
-		if(activeFaction == 1)
-			StartCoroutine(dimScreenEffect(1, 0.05f));
-		updateAvailableUnitCount();
-		turnText.text = Database.getString(turnTextID) + " " + campaignTurns[currentMission];
-	}
 	public virtual void updateAvailableUnitCount(){
 		availableUnitCount = 0;
 		for(var tallyLoop = 0; tallyLoop < masterUnitArray.Length; tallyLoop++){

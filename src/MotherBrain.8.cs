@@ -661,128 +661,14 @@ public partial class MotherBrain : MonoBehaviour
 
 	public virtual IEnumerator heal(Unit attacker, Unit defender, bool AItriggered)
 	{
-		attacker.calculateDamage(defender, false);
-		combatTutorial = true;
-		showBottomRight = false;
-		hitEffectPosition = defender.myTransform.position + new Vector3(0f, 3.2f, 0f);
-		cameraCenter(attacker.myTransform.position);
-		combatInProgress = true;
-		undoAvailable = false;
-		clearSteps();
-		attackTextEffect.Stop();
-		damagePreviewWindow.position = new Vector3(-10f, 0f, -10f);
-		attacker.hideFacingArt();
-		int factionArtSet = ((attacker.curePesticideFactionArt != -1) ? attacker.curePesticideFactionArt : attacker.faction);
-		int whichAttackAnimation;
-		if (Vector3.Angle(defender.myTransform.position - attacker.myTransform.position, new Vector3(0f, 0f, 1f)) <= 45f)
-		{
-			attacker.facingDirection = FacingDirection.north;
-			whichAttackAnimation = attacker.facings[1].attackAnimation;
-			attackAnimationList[whichAttackAnimation].Play(attacker.myTransform.position, factionArtSet, false);
-		}
-		else if (Vector3.Angle(defender.myTransform.position - attacker.myTransform.position, new Vector3(0f, 0f, 1f)) <= 135f && defender.myTransform.position.x > attacker.myTransform.position.x)
-		{
-			attacker.facingDirection = FacingDirection.east;
-			whichAttackAnimation = attacker.facings[2].attackAnimation;
-			attackAnimationList[whichAttackAnimation].Play(attacker.myTransform.position, factionArtSet, true);
-		}
-		else if (Vector3.Angle(defender.myTransform.position - attacker.myTransform.position, new Vector3(0f, 0f, 1f)) <= 135f && defender.myTransform.position.x < attacker.myTransform.position.x)
-		{
-			attacker.facingDirection = FacingDirection.west;
-			whichAttackAnimation = attacker.facings[2].attackAnimation;
-			attackAnimationList[whichAttackAnimation].Play(attacker.myTransform.position, factionArtSet, false);
-		}
-		else
-		{
-			attacker.facingDirection = FacingDirection.south;
-			whichAttackAnimation = attacker.facings[0].attackAnimation;
-			attackAnimationList[whichAttackAnimation].Play(attacker.myTransform.position, factionArtSet, false);
-		}
-		// Health is added at once, but the bar and numbers only show after damageDelay, so the
-		// shown value lags the real one during the animation.
-		int healAmount = attacker.curePesticideAmount;
-		defender.health += healAmount;
-		if (defender.pesticided)
-		{
-			defender.pesticided = false;
-			// Curing pesticide stops the healer's further movement whenever the healer still had
-			// steps left in its current move state.
-			if (attacker.stepsAmounts[attacker.MoveState] > 0)
-			{
-				attacker.canMove = false;
-			}
-			defender.updateFactionArt();
-		}
-		yield return new WaitForSeconds(attackAnimationList[whichAttackAnimation].damageDelay);
-		defender.updateHealthBar();
-		damageNumbersText[0].text = healAmount.ToString();
-		damageNumbersText[1].text = healAmount.ToString();
-		damageNumbers.Play(defender.myTransform.position);
-		yield return new WaitForSeconds(attackAnimationList[whichAttackAnimation].finishDelay);
-		attackAnimationList[whichAttackAnimation].Stop();
-		if (attacker.restPoseAfterAttack)
-		{
-			attacker.facingDirection = attacker.restingFacing;
-		}
-		attacker.updateFacingArt();
-		combatInProgress = false;
-		if ((bool)attacker)
-		{
-			attacker.facingDirection = attacker.restingFacing;
-			attacker.updateFacingArt();
-			attacker.turnDone = true;
-			StartCoroutine(attacker.freeze(0f));
-		}
-		if (AItriggered)
-		{
-			selectedUnit = null;
-			if (nextUnitDelay < 0.35f)
-			{
-				nextUnitDelay = 0.35f;
-			}
-		}
-		else
-		{
-			updateAvailableUnitCount();
-		}
-		showTurnEnd();
+		// The heal runs as generator bv (MotherBrain.14.cs).
+		return new bv(attacker, defender, AItriggered, this).GetEnumerator();
 	}
 
 	public virtual IEnumerator buff(Unit attacker, Unit defender, bool AItriggered)
 	{
-		yield return new WaitForSeconds(0.2f);
-		// selectedUnit is checked again after the wait, because it may have been cleared in the
-		// meantime. If it was cleared, the buff does nothing.
-		if ((bool)selectedUnit)
-		{
-			conBuff();
-			showBottomRight = false;
-			hitEffectPosition = defender.myTransform.position + new Vector3(0f, 2.3f, 0f);
-			undoAvailable = false;
-			yield return new WaitForSeconds(0.4f);
-			attacker.facingDirection = attacker.restingFacing;
-			attacker.updateFacingArt();
-			if ((bool)attacker)
-			{
-				attacker.turnDone = true;
-				StartCoroutine(attacker.freeze(0f));
-			}
-			// hornEffectsIndex chooses which global effect plays over the buffed unit.
-			globalEffects[attacker.hornEffectsIndex].Play(defender.myTransform.position + new Vector3(0f, 2.3f, 0f));
-			hornBuffUnit(defender);
-			if (AItriggered)
-			{
-				selectedUnit = null;
-				if (nextUnitDelay < 0.35f)
-				{
-					nextUnitDelay = 0.35f;
-				}
-			}
-			else
-			{
-				updateAvailableUnitCount();
-			}
-		}
+		// An ally is buffed with snake oil (MotherBrain.14.cs).
+		return new SnakeOilGenerator(attacker, defender, AItriggered, this).GetEnumerator();
 	}
 
 	public virtual void AggroDefenders()
@@ -984,6 +870,27 @@ public partial class MotherBrain : MonoBehaviour
 		else
 		{
 			radiateReachability(selectedUnit.myTile, (int)selectedUnit.attackRange.y);
+		}
+	}
+
+	public virtual void radiateReachability(Tile fromTile, int reach)
+	{
+		// Marks every tile within reach steps of fromTile as reachable, through the four neighbours
+		// and whatever their terrain or units, as attack range is counted. longDistanceRange keeps
+		// the most reach left that a tile was met with, so a tile already met with as much left is
+		// not spread from again.
+		if (!(bool)fromTile || fromTile.longDistanceRange >= reach)
+		{
+			return;
+		}
+		fromTile.reachable = true;
+		fromTile.longDistanceRange = reach;
+		if (reach > 0)
+		{
+			radiateReachability(fromTile.north, reach - 1);
+			radiateReachability(fromTile.south, reach - 1);
+			radiateReachability(fromTile.east, reach - 1);
+			radiateReachability(fromTile.west, reach - 1);
 		}
 	}
 

@@ -309,91 +309,11 @@ public partial class MotherBrain : MonoBehaviour {
 
 
 	/// <summary>
-	/// The anchor is shrunk to nearly zero rather than disabled while the building jiggles, and it
-	/// reappears at full size once the one-second wait is over.
+	/// The shop runs as OpenPurchaseWindowGenerator (MotherBrain.14.cs): it claims a slot for each
+	/// unit the building may make.
 	/// </summary>
 	public virtual IEnumerator openUnitPurchaseUI(Building whichBuilding){
-
-		
-		whichBuilding.jiggle("attack");
-		unitPurchaseAnchor.localScale = new Vector3(0.0001f, 0.0001f, 0.0001f);
-		yield return new WaitForSeconds(1.0f);
-		showCancelButton = true;
-		showUnitPurchaseWindow = true;
-		unitPurchaseMode = true;
-		
-		unitPurchaseAnchor.localScale = new Vector3(0.8f, 0.8f, 0.8f);
-		int i;
-
-		//determine which units are being offered, then allow access
-		bool[] allowedUnits = new bool[unitPreviews.Length];
-		for (i = 0; i < unitPreviews.Length; i ++){
-			allowedUnits[i] = false;
-		}
-
-		int count = 0;
-		for (i = 0; i < unitPermissions.Length; i ++){
-			// A LEGEND permission stands for whichever unit prefab belongs to the faction's
-			// current leader, and it is skipped when there is no leader.
-			if (unitPermissions[i].whichUnit != UnitType.LEGEND){
-				if (unitPermissions[i].allowed[activeFaction - 1] == true){
-					allowedUnits[(int)unitPermissions[i].whichUnit] = true;
-				}
-			}
-			else{
-				if (legends[activeFaction - 1] != LegendEnum.empty){
-					if (unitPermissions[i].allowed[activeFaction - 1] == true){
-						allowedUnits[DB.legends[(int)legends[activeFaction - 1]].unitPrefab] = true;
-					}
-				}
-			}
-
-		}
-
-
-		//set up the holodeck positions
-		for (i = 0; i < unitPreviews.Length; i ++){
-			if (allowedUnits[i] == true){
-				UnitType theType = unitPreviews[i].unitType;
-				// count fills the purchase slots in order, so there must be at least as many slots
-				// as units allowed.
-				unitPreviews[i].myTransform.parent = unitPurchaseSlots[count].slotPosition;
-				
-				unitPreviews[i].myTransform.localPosition = new Vector3(0, 0, -2);
-				unitPreviews[i].frozen = false;
-				unitPreviews[i].affiliate = whichBuilding;
-				unitPreviews[i].hilite();
-				unitPreviews[i].faction = activeFaction;
-				unitPreviews[i].updateFacingArt();
-				unitPreviews[i].updateFactionArt();
-				//if he's allied to a Horde building, update his colors (and do some other stuff)
-				if (legendPowers[activeFaction - 1] == LegendPowerSetting.vulnerable){
-					if (DB.legends[(int)legends[activeFaction - 1]].hasZombieAlliance == true){
-						unitPreviews[i].determineZombieAlliance();
-					}
-				}
-				//update animation
-				if (unitPreviews[i].alwaysAnimate == true){
-					if (unitPreviews[i].anim) unitPreviews[i].anim.enabled = true;
-				}
-				//if he's anything other than Werewolf, he'll have his animations stopped (they trigger on move...)
-				if (unitPreviews[i].werewolfMode == WerewolfMode.always || unitPreviews[i].alwaysAnimate == false){
-					unitPreviews[i].stopAllAnimators();
-				}
-				unitPurchaseSlots[count].featuredUnit = unitPreviews[i];
-				unitPurchaseSlots[count].featuredUnit.currPicture.picture = allowedUnits[i];
-				unitPurchaseSlots[count].myTrigger.myType = theType;
-				count ++;
-			}
-		}
-
-		// Slots left without a featured unit are wiped so no stale preview from an earlier
-		// building stays in them.
-		for (i = 0; i < unitPurchaseSlots.Length; i ++){
-			if (unitPurchaseSlots[i].featuredUnit == null){
-				unitPurchaseSlots[i].wipe();
-			}
-		}
+		return new OpenPurchaseWindowGenerator(whichBuilding, this).GetEnumerator();
 	}
 
 	public virtual void releaseAllUnitPreviews(){
@@ -824,6 +744,14 @@ public partial class MotherBrain : MonoBehaviour {
 							else{
 								pass = true;
 							}
+						}
+						else{
+							// No tile to stand on near the target: the turn ends here.
+							selectedUnit.turnDone = true;
+							StartCoroutine(selectedUnit.freeze(0.0f));
+							selectedUnit = null;
+							if (nextUnitDelay < 0.1f) nextUnitDelay = 0.1f;
+							bestTarget = null;
 						}
 						// For a close target, the range is widened to 5 for the position search,
 						// so the healer stops a few tiles away; the range is then set back to 1.

@@ -780,7 +780,7 @@ public TextMesh unitCountText;
 								updateAvailableUnitCount();
 								
 								//RESUPPLY
-								StartCoroutine(resupply());
+								StartCoroutine(giveGold());
 							}
 							else
 							{
@@ -792,7 +792,7 @@ public TextMesh unitCountText;
 								
 							
 							// The timer is held at 0 so the expiry checks above stay true until
-							// resupply clears turnWarmup.
+							// giveGold clears turnWarmup.
 							turnWarmupTimer = 0;
 							
 							
@@ -820,6 +820,93 @@ public TextMesh unitCountText;
 		
 		
 		
+	}
+	
+	public virtual void editorControls()
+	{
+		// The brush and paint mode are set from outside (the inspector), so the brush text, the
+		// cinematic tile labels and the defenders are shown anew each frame.
+		if(paintMode == PaintMode.terrain)
+		editorText.text = terrainBrush.ToString();
+		else if(paintMode == PaintMode.doodads)
+		editorText.text = doodadBrush.ToString();
+		else if(paintMode == PaintMode.buildings)
+		editorText.text = buildingBrush.ToString();
+		else if(paintMode == PaintMode.units)
+		editorText.text = unitBrush.ToString();
+		else
+		editorText.text = paintMode.ToString();
+		
+		updateCinematicTileLabels(paintMode == PaintMode.cinematicTiles);
+		displayDefenders();
+		
+		ray = cameraLens.ScreenPointToRay(Input.mousePosition);
+		
+		// The right or middle button removes the doodad under the pointer; DoodadDelete marks the
+		// doodads while either is held.
+		if(paintMode == PaintMode.doodads && (Input.GetMouseButtonDown(1) || Input.GetMouseButtonDown(2)))
+		{
+			if(Physics.Raycast(ray,out hit,10,doodadMask))
+			{
+				Destroy(hit.transform.gameObject);
+				drawTerrain();
+			}
+		}
+		else if(Input.GetMouseButtonDown(0) && Physics.Raycast(ray,out hit,10,tileMask))
+		{
+			tempTile = hit.transform.GetComponent<Tile>();
+			
+			if(paintMode == PaintMode.terrain)
+			tempTile.terrain = terrainBrush;
+			else if(paintMode == PaintMode.doodads)
+			{
+				// Named by its prefab index and placed at the tapped point, as loadMap reads it.
+				tempGO = Instantiate(doodadPrefabs[(int)doodadBrush]) as GameObject;
+				tempGO.transform.name = ((int)doodadBrush).ToString();
+				tempGO.transform.position = new Vector3(hit.point.x, tempGO.transform.position.y, hit.point.z);
+			}
+			else if(paintMode == PaintMode.buildings)
+			{
+				// A building or unit painted on a tile replaces the one standing there.
+				if(tempTile.building)
+				Destroy(tempTile.building.gameObject);
+				tempGO = Instantiate(buildingPrefabs[(int)buildingBrush]) as GameObject;
+				Building newBuilding = tempGO.GetComponent(typeof(Building)) as Building;
+				newBuilding.faction = activeFaction;
+				tempTile.building = newBuilding;
+				newBuilding.myTile = tempTile;
+				tempGO.transform.position = tempTile.myTransform.position;
+			}
+			else if(paintMode == PaintMode.units)
+			{
+				if(tempTile.unit)
+				Destroy(tempTile.unit.gameObject);
+				tempGO = Instantiate(unitPrefabs[(int)unitBrush]) as GameObject;
+				Unit newUnit = tempGO.GetComponent(typeof(Unit)) as Unit;
+				newUnit.DB = DB;
+				newUnit.faction = activeFaction;
+				tempTile.unit = newUnit;
+				newUnit.myTile = tempTile;
+				newUnit.updateFactionArt();
+				tempGO.transform.position = tempTile.myTransform.position;
+				UpdateMasterUnitArray();
+			}
+			else if(paintMode == PaintMode.cinematicTiles)
+			{
+				// The tile takes the first unused slot, (row, column) as loadMap reads it.
+				for(int a = 0 ; a < cinematicTiles.Length ; a++)
+				if(cinematicTiles[a] == new Vector2(-1,-1))
+				{
+					cinematicTiles[a] = new Vector2(tempTile.r,tempTile.c);
+					break;
+				}
+			}
+			else if(paintMode == PaintMode.defend && tempTile.unit)
+			tempTile.unit.defending = !tempTile.unit.defending;
+			
+			// drawTerrain redraws the board and, in editor mode, saves the map to DB.editorMap.
+			drawTerrain();
+		}
 	}
 	
 	public void UpdateMasterUnitArray()

@@ -56,8 +56,8 @@ public IEnumerator endTurn (bool AItriggered) {
 		}
 	}
 	
-	//decay factory oil
-	StartCoroutine(oilDecay(delay));
+	//decay snake oil, give bonus turns back
+	StartCoroutine(ageUnits(delay));
 	
 	//Initialize the new turn
 	//set the new turn music

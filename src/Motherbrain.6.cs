@@ -41,6 +41,25 @@ public partial class MotherBrain : MonoBehaviour{
   }
  }
 
+ public virtual void cameraCenter(Vector3 position){
+  // Aim the camera over position at its own height; cameraAnimation pans to the target. The target
+  // is held so the viewable area stays within the world borders, as cameraAnimation holds the
+  // camera, with the view borders' offsets from the camera.
+  cameraTargetPosition = new Vector3(position.x, cameraTransform.position.y, position.z);
+  if(cameraTargetPosition.x+(viewBorderSW.position.x-cameraTransform.position.x) < worldBorderSW.position.x){
+   cameraTargetPosition.x = worldBorderSW.position.x-(viewBorderSW.position.x-cameraTransform.position.x);
+  }
+  if(cameraTargetPosition.z+(viewBorderSW.position.z-cameraTransform.position.z) < worldBorderSW.position.z){
+   cameraTargetPosition.z = worldBorderSW.position.z-(viewBorderSW.position.z-cameraTransform.position.z);
+  }
+  if(cameraTargetPosition.x+(viewBorderNE.position.x-cameraTransform.position.x) > worldBorderNE.position.x){
+   cameraTargetPosition.x = worldBorderNE.position.x-(viewBorderNE.position.x-cameraTransform.position.x);
+  }
+  if(cameraTargetPosition.z+(viewBorderNE.position.z-cameraTransform.position.z) > worldBorderNE.position.z){
+   cameraTargetPosition.z = worldBorderNE.position.z-(viewBorderNE.position.z-cameraTransform.position.z);
+  }
+ }
+
  public virtual void cameraConfig(){
   // Viewport corners (0,0) and (1,1) give the bottom-left and top-right world points; the border
   // markers move with the camera afterwards only if they are its children.

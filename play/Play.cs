@@ -1,0 +1,194 @@
+// The start: opens the boot scene (DATABASE and LoadPrefs, which opens the main menu) or, with
+// "editor", the battle scene as the map editor; then reads commands from standard input, one a
+// line, and prints what the screen shows after each:
+//   tap NAME | tap ROW COL | key K | wait SECONDS | set FIELD VALUE | show | quit
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static partial class Play
+{
+	// Game time run after a tap or a key, for the game to answer it.
+	public static float settle = 1f;
+
+	public static void Main(string[] args)
+	{
+		Boot(args.Contains("editor"));
+		Console.WriteLine(Show());
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			if (line.Trim() == "quit") break;
+			if (line.Trim() == string.Empty) continue;
+			Console.WriteLine(Command(line));
+		}
+	}
+
+	// Opens the boot scene (or the editor) and runs until its first scene stands.
+	public static void Boot(bool editorMode = false)
+	{
+		editor = editorMode;
+		if (data.ValueKind == System.Text.Json.JsonValueKind.Undefined) LoadData();
+		RegisterScenes();
+		SceneManager.LoadScene(editor ? "editor" : "boot");
+		Engine.Frame();
+		if (editor)
+		{
+			Database DB = GameObject.Find("DATABASE").GetComponent<Database>();
+			DB.levelToLoad = -1;
+			SceneManager.LoadScene("main");
+			Engine.Frame();
+		}
+		else
+		{
+			// LoadPrefs opens the main menu after its short wait.
+			for (int i = 0; i < 300 && SceneManager.GetActiveScene().name == "boot"; i++) Engine.Frame();
+			Engine.Frame();
+		}
+	}
+
+	// Runs one command and returns the screen (or why the command named nothing).
+	public static string Command(string line)
+	{
+		string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		string note = null;
+		switch (w.Length > 0 ? w[0] : "")
+		{
+			case "tap":
+				if (w.Length == 3 && int.TryParse(w[1], out int row) && int.TryParse(w[2], out int col))
+				{
+					Tile tile = TileAt(row, col);
+					if (tile) Tap(tile.gameObject);
+					else note = "no tile at " + row + " " + col;
+				}
+				else if (w.Length >= 2)
+				{
+					string name = string.Join(" ", w.Skip(1));
+					GameObject go = Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).OrderBy(g => g.GetComponent<Collider>() ? 0 : 1).FirstOrDefault();
+					if (go) Tap(go);
+					else note = "nothing named " + name;
+				}
+				else note = "tap NAME or tap ROW COL";
+				break;
+			case "key":
+				if (w.Length == 2)
+				{
+					Input.PressKey(w[1]);
+					Engine.Run(settle);
+				}
+				else note = "key K";
+				break;
+			case "wait":
+				if (w.Length == 2 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) Engine.Run(seconds);
+				else note = "wait SECONDS";
+				break;
+			case "set":
+				note = w.Length == 3 ? Set(w[1], w[2]) : "set FIELD VALUE";
+				break;
+			case "show":
+				break;
+			default:
+				note = "commands: tap NAME, tap ROW COL, key K, wait SECONDS, set FIELD VALUE, show, quit";
+				break;
+		}
+		return note == null ? Show() : note + "\n" + Show();
+	}
+
+	static MotherBrain Brain()
+	{
+		GameObject go = GameObject.Find("MOTHERBRAIN");
+		return go ? go.GetComponent<MotherBrain>() : null;
+	}
+
+	static Tile TileAt(int row, int col)
+	{
+		MotherBrain brain = Brain();
+		if (!brain || brain.grid == null || row < 0 || row >= brain.grid.row.Length || col < 0 || col >= brain.grid.row[row].column.Length) return null;
+		return brain.grid.row[row].column[col];
+	}
+
+	// Touches the object's collider centre as the camera shows it once the camera has come to rest.
+	static void Tap(GameObject go)
+	{
+		for (int i = 0; i < 90 && Moving(); i++) Engine.Frame();
+		Collider c = go.GetComponent<Collider>();
+		Vector3 centre = c ? c.bounds.center : go.transform.position;
+		Vector3 screen = Camera.main.WorldToScreenPoint(centre);
+		Input.Touch(new Vector2(screen.x, screen.y));
+		Engine.Run(settle);
+	}
+
+	static bool Moving()
+	{
+		Camera cam = Camera.main;
+		if (!cam) return false;
+		Vector3 p = cam.transform.position;
+		float size = cam.orthographicSize;
+		Engine.Frame();
+		return !cam || (cam.transform.position - p).magnitude > 1e-3f || Math.Abs(cam.orthographicSize - size) > 1e-3f;
+	}
+
+	// Sets a public field of MOTHERBRAIN as the inspector does; enums by name.
+	static string Set(string field, string value)
+	{
+		MotherBrain brain = Brain();
+		if (!brain) return "no MOTHERBRAIN in this scene";
+		FieldInfo f = typeof(MotherBrain).GetField(field, BindingFlags.Instance | BindingFlags.Public);
+		if (f == null) return "MOTHERBRAIN has no field " + field;
+		try
+		{
+			object v = f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value, true) : System.Convert.ChangeType(value, f.FieldType, CultureInfo.InvariantCulture);
+			f.SetValue(brain, v);
+		}
+		catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidCastException || e is OverflowException)
+		{
+			return "not a value of " + field + ": " + value;
+		}
+		Engine.Frame();
+		return null;
+	}
+
+	// What the screen shows: the scene, the shown texts and, in battle, the board and the factions.
+	public static string Show()
+	{
+		var s = new StringBuilder();
+		s.Append("scene ").Append(SceneManager.GetActiveScene().name).Append('\n');
+		var shown = new HashSet<(Transform, string)>();
+		foreach (GameObject g in Engine.Objects.Where(g => g.activeInHierarchy))
+		{
+			TextMesh t = g.GetComponent<TextMesh>();
+			Renderer r = g.GetComponent<Renderer>();
+			if (!t || r && !r.enabled || string.IsNullOrEmpty(t.text)) continue;
+			// A text's shadow copy (the same text beside it) is shown once.
+			Transform parent = g.transform.parent;
+			if (!shown.Add((parent, t.text))) continue;
+			string name = parent && parent.parent ? parent.name + "/" + g.name : g.name;
+			s.Append(name).Append(": ").Append(t.text.Replace("\n", " ")).Append('\n');
+		}
+		MotherBrain brain = Brain();
+		if (brain && brain.grid != null)
+		{
+			for (int r = brain.grid.row.Length - 1; r >= 0; r--)
+			{
+				var cells = new List<string>();
+				foreach (Tile tile in brain.grid.row[r].column)
+				{
+					if (!tile) { cells.Add("-"); continue; }
+					string cell = tile.terrain.ToString();
+					if (tile.unit) cell += " " + tile.unit.unitType + tile.unit.faction;
+					if (tile.building) cell += " " + tile.building.buildingType + tile.building.faction;
+					cells.Add(cell);
+				}
+				s.Append(r.ToString().PadLeft(2)).Append(": ").Append(string.Join(" | ", cells)).Append('\n');
+			}
+			s.Append("money ").Append(string.Join(" ", brain.money)).Append('\n');
+			s.Append("round ").Append(brain.currentRound).Append(" faction ").Append(brain.activeFaction).Append('\n');
+		}
+		return s.ToString();
+	}
+}
