@@ -69,7 +69,7 @@ public static partial class Play
 				else if (w.Length >= 2)
 				{
 					string name = string.Join(" ", w.Skip(1));
-					GameObject go = Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).OrderBy(g => g.GetComponent<Collider>() ? 0 : 1).FirstOrDefault();
+					GameObject go = Engine.Objects.Where(g => (g.name == name || g.name == name + "(Clone)") && g.activeInHierarchy).OrderBy(g => g.GetComponent<Collider>() ? 0 : 1).FirstOrDefault();
 					if (go) Tap(go);
 					else note = "nothing named " + name;
 				}
@@ -166,7 +166,7 @@ public static partial class Play
 			if (!t || r && !r.enabled || string.IsNullOrEmpty(t.text)) continue;
 			// A text's shadow copy (the same text beside it) is shown once.
 			Transform parent = g.transform.parent;
-			if (!shown.Add((parent, t.text))) continue;
+			if (!shown.Add((parent, t.text)) && g.name.EndsWith("hadow")) continue;
 			string name = parent && parent.parent ? parent.name + "/" + g.name : g.name;
 			s.Append(name).Append(": ").Append(t.text.Replace("\n", " ")).Append('\n');
 		}

@@ -31,10 +31,11 @@ public static partial class Play
 	static readonly Assembly gameAssembly = typeof(Database).Assembly, engineAssembly = typeof(GameObject).Assembly;
 	// Game components that hold game state: a scene object points at one only when the data says so.
 	static readonly HashSet<Type> stateTypes = new HashSet<Type> { typeof(Database), typeof(MenuBrain), typeof(MotherBrain), typeof(Tile), typeof(Unit), typeof(Building), typeof(MapNode), typeof(CustomGameLegendSlot), typeof(UnitPurchaseSlot), typeof(TileAnimationInfo) };
-	static readonly string[] special = { "name", "tag", "active", "localPosition", "localEulerAngles", "localScale", "children", "collider", "colliderSize", "rendered", "keep" };
+	static readonly string[] special = { "name", "tag", "active", "localPosition", "localEulerAngles", "localScale", "children", "collider", "colliderSize", "rendered", "keep", "parent" };
 	static readonly Dictionary<string, int> layers = new Dictionary<string, int>();
 
 	static List<GameObject> built;
+	static List<(GameObject, string)> parents;
 	static Dictionary<string, object> prefabs;
 	static int nextSpot;
 	static JsonElement layout;
@@ -59,6 +60,7 @@ public static partial class Play
 	static void BuildScene(JsonElement scene)
 	{
 		built = new List<GameObject>();
+		parents = new List<(GameObject, string)>();
 		prefabs = new Dictionary<string, object>();
 		nextSpot = 0;
 		scene.TryGetProperty("layout", out layout);
@@ -80,6 +82,8 @@ public static partial class Play
 					go.transform.position = p + new Vector3(step.x * (nextSpot % columns), step.y, step.z * (nextSpot / columns));
 					nextSpot++;
 				}
+		foreach ((GameObject child, string name) in parents)
+			child.transform.SetParent(built.First(g => g.name == name).transform, false);
 		if (editor)
 			foreach (MotherBrain brain in built.Select(g => g.GetComponent<MotherBrain>()).Where(b => b)) brain.editorMode = true;
 	}
@@ -119,6 +123,7 @@ public static partial class Play
 				if (t == typeof(Database)) values = data.GetProperty("Database");
 				Fill(c, values, first != null ? depth + 1 : depth, go);
 			}
+		if (has("parent", out JsonElement parentName)) parents.Add((go, parentName.GetString()));
 		if (has("rendered", out JsonElement rendered)) go.GetComponent<Renderer>().enabled = rendered.GetBoolean();
 		if (has("children", out JsonElement children))
 			foreach (JsonElement child in children.EnumerateArray()) Make(child, "child", go.transform, null, depth);
@@ -200,8 +205,7 @@ public static partial class Play
 				else if (t == typeof(Transform) && f.Name == "myTransform") { if (!(Object)now) f.SetValue(target, owner.transform); }
 				else if (typeof(Object).IsAssignableFrom(t))
 				{
-					bool view = t.Assembly == engineAssembly || depth == 0 && !stateTypes.Contains(t);
-					if (!(Object)now && view && (typeof(Component).IsAssignableFrom(t) || t == typeof(GameObject)))
+					if (!(Object)now && View(t, depth) && (typeof(Component).IsAssignableFrom(t) || t == typeof(GameObject)))
 						f.SetValue(target, Make(null, f.Name, owner.transform, t, depth));
 				}
 				else if (IsSerializable(t))
@@ -211,6 +215,12 @@ public static partial class Play
 				}
 			}
 		// Keys that are not game fields: engine members (fields or properties).
+		Set(target, d, depth, owner, done);
+	}
+
+	static void Set(object target, JsonElement d, int depth, GameObject owner, HashSet<string> done)
+	{
+		Type type = target.GetType();
 		if (d.ValueKind != JsonValueKind.Object) return;
 		foreach (JsonProperty p in d.EnumerateObject())
 		{
@@ -223,6 +233,10 @@ public static partial class Play
 			else throw new ArgumentException("data: " + type.Name + " has no field " + p.Name);
 		}
 	}
+
+	// An engine object, or on a scene object or prefab itself a view component of the game, gets a
+	// placeholder; game state (Tile, Unit, ...) stays null.
+	static bool View(Type t, int depth) => t.Assembly == engineAssembly || depth == 0 && !stateTypes.Contains(t);
 
 	static object New(Type t)
 	{
@@ -266,12 +280,13 @@ public static partial class Play
 				for (int i = 0; i < list.Length; i++) p.SetValue(Cast(list[i], et), i);
 				return p;
 			}
+			if (v.ValueKind == JsonValueKind.Object) return Copies(v, et, owner);
 			JsonElement[] items = v.ValueKind == JsonValueKind.Number ? new JsonElement[v.GetInt32()] : v.EnumerateArray().ToArray();
 			Array a = Array.CreateInstance(et, items.Length);
 			for (int i = 0; i < items.Length; i++)
 			{
 				if (items[i].ValueKind != JsonValueKind.Undefined) a.SetValue(Convert(items[i], et, name + i, depth, owner), i);
-				else if (typeof(Object).IsAssignableFrom(et)) a.SetValue(Make(null, name + i, owner.transform, et, depth), i);
+				else if (typeof(Object).IsAssignableFrom(et)) { if (View(et, depth)) a.SetValue(Make(null, name + i, owner.transform, et, depth), i); }
 				else if (IsSerializable(et)) { object x = New(et); Fill(x, default, depth + 1, owner); a.SetValue(x, i); }
 			}
 			return a;
@@ -311,6 +326,23 @@ public static partial class Play
 		else
 			made = Engine.MakePrefab((GameObject)Make(p, key, null, null, 0));
 		return prefabs[key] = made;
+	}
+
+	// {"copies": key, ...}: live copies of the prefabs of data "prefabs" key (scene objects such as
+	// the shop's unit previews), with the entry's tag and component values laid over them.
+	static Array Copies(JsonElement v, Type et, GameObject owner)
+	{
+		JsonElement[] entries = data.GetProperty("prefabs").GetProperty(v.GetProperty("copies").GetString()).EnumerateArray().ToArray();
+		Array a = Array.CreateInstance(et, entries.Length);
+		for (int i = 0; i < entries.Length; i++)
+		{
+			GameObject go = (GameObject)Make(entries[i], "copy", owner.transform, null, 0);
+			if (v.TryGetProperty("tag", out JsonElement tag)) go.tag = tag.GetString();
+			foreach (JsonProperty p in v.EnumerateObject())
+				if (ComponentType(p.Name) is Type t) Set(go.GetComponent(t), p.Value, 0, go, new HashSet<string>());
+			a.SetValue(Cast(go, et), i);
+		}
+		return a;
 	}
 
 	static Vector3 Vec3(JsonElement v)

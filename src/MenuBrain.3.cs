@@ -347,10 +347,11 @@ public partial class MenuBrain : MonoBehaviour {
 				}
 				else if( showMissionSelect ) {
 					ray = cameraLens.ScreenPointToRay(TouchPosition);
-					// Any menu object other than the boost button goes back to legend select.
+					// Any menu object other than the boost button goes back to legend select. The
+					// boost button itself is renamed to the product ID while it is offered.
 					if( Physics.Raycast(ray, out hit, 10, menuMask) ) {
 						Transform objectHit = hit.transform;
-						if( objectHit.name == "JSBoostButton") StartCoroutine(centerIAPButton());
+						if( objectHit.name == "JSBoostButton" || objectHit == boostButton) StartCoroutine(centerIAPButton());
 						else StartCoroutine(cancelToLegendSelect());
 					}
 					if( Physics.Raycast(ray, out hit, 10, mapMask) ) {
