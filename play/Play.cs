@@ -180,8 +180,8 @@ public static partial class Play
 				{
 					if (!tile) { cells.Add("-"); continue; }
 					string cell = tile.terrain.ToString();
-					if (tile.unit) cell += " " + tile.unit.unitType + tile.unit.faction;
-					if (tile.building) cell += " " + tile.building.buildingType + tile.building.faction;
+					if (tile.unit) cell += " " + tile.unit.unitType + tile.unit.faction + (tile.unit.health != 100 ? "(" + tile.unit.health + ")" : "");
+					if (tile.building) cell += " " + tile.building.buildingType + tile.building.faction + (tile.building.health != 100 ? "(" + tile.building.health + ")" : "");
 					cells.Add(cell);
 				}
 				s.Append(r.ToString().PadLeft(2)).Append(": ").Append(string.Join(" | ", cells)).Append('\n');

@@ -6,13 +6,14 @@
 //   and, on a scene object or prefab itself, for a view component of the game (MyButton, TextPrint,
 //   SoundMachine, Effect, ...); state references (Tile, Unit, Building, ...) stay null;
 // - a LayerMask field gets the layer named like the field.
-// In the data, a reference field holds a placeholder's name ("Title"), an object (name, transform
-// and field values), a count for an array of placeholders (5), "@NAME" for a scene object, or
-// "#key" for a prefab (data "prefabs"). "collider": MASK gives an object a box collider on that
-// mask's layer; the scene's "buttons" name the objects the code compares a tap's hit with, and
-// those not placed by the data are laid out side by side so that a ray aimed at one hits it.
+// In the data, a reference field holds a placeholder's name ("Title"), an object (name, transform,
+// "parent": another object's name, field values, other components by type name), a count for an
+// array of placeholders (5), "@NAME" for a scene object, "#key" for a prefab (data "prefabs") or
+// {"copies": key} for live copies of prefabs; "defaults" holds values every component of a type
+// gets. "collider": MASK gives an object a box collider on that mask's layer; the scene's "buttons"
+// name the objects the code compares a tap's hit with, laid out side by side (in the scene's
+// "layout") so that a ray aimed at one hits it and no other.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -31,7 +32,7 @@ public static partial class Play
 	static readonly Assembly gameAssembly = typeof(Database).Assembly, engineAssembly = typeof(GameObject).Assembly;
 	// Game components that hold game state: a scene object points at one only when the data says so.
 	static readonly HashSet<Type> stateTypes = new HashSet<Type> { typeof(Database), typeof(MenuBrain), typeof(MotherBrain), typeof(Tile), typeof(Unit), typeof(Building), typeof(MapNode), typeof(CustomGameLegendSlot), typeof(UnitPurchaseSlot), typeof(TileAnimationInfo) };
-	static readonly string[] special = { "name", "tag", "active", "localPosition", "localEulerAngles", "localScale", "children", "collider", "colliderSize", "rendered", "keep", "parent" };
+	static readonly string[] special = { "name", "tag", "localPosition", "localEulerAngles", "localScale", "parent", "collider", "colliderSize", "rendered", "keep" };
 	static readonly Dictionary<string, int> layers = new Dictionary<string, int>();
 
 	static List<GameObject> built;
@@ -100,7 +101,6 @@ public static partial class Play
 		built.Add(go);
 		if (parent != null) go.transform.SetParent(parent, false);
 		if (has("tag", out JsonElement tag)) go.tag = tag.GetString();
-		if (has("active", out JsonElement active)) go.SetActive(active.GetBoolean());
 		if (has("localPosition", out JsonElement lp)) go.transform.localPosition = Vec3(lp);
 		if (has("localEulerAngles", out JsonElement le)) go.transform.localEulerAngles = Vec3(le);
 		if (has("localScale", out JsonElement ls)) go.transform.localScale = Vec3(ls);
@@ -125,8 +125,6 @@ public static partial class Play
 			}
 		if (has("parent", out JsonElement parentName)) parents.Add((go, parentName.GetString()));
 		if (has("rendered", out JsonElement rendered)) go.GetComponent<Renderer>().enabled = rendered.GetBoolean();
-		if (has("children", out JsonElement children))
-			foreach (JsonElement child in children.EnumerateArray()) Make(child, "child", go.transform, null, depth);
 		if (has("collider", out JsonElement mask))
 			AddCollider(go, mask.GetString(), has("colliderSize", out JsonElement size) ? Vec3(size) : (Vector3?)null);
 		if (main == typeof(GameObject) || main == null) return go;

@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The start as the program runs it: the boot scene built from data/game.json, then commands.
+public class PlayTests
+{
+	[Fact]
+	public void BootReachesTheMainMenuAndATapOnTheTitleOpensIt()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
+		Engine.Reset();
+		Play.Boot();
+
+		Assert.Equal("mainMenu", SceneManager.GetActiveScene().name);
+		Database DB = GameObject.Find("DATABASE").GetComponent<Database>();
+		Assert.Equal(9, DB.legends.Length);
+		MenuBrain menu = GameObject.Find("MENUBRAIN").GetComponent<MenuBrain>();
+		Assert.Same(DB, menu.DB);
+		Assert.False(menu.showMainMenu);
+
+		Assert.StartsWith("nothing named Nowhere", Play.Command("tap Nowhere"));
+		string screen = Play.Command("tap Title");
+		Assert.True(menu.showMainMenu);
+		Assert.Contains("StoryMode/text: Story Mode", screen);
+		Assert.Empty(Engine.errors);
+	}
+}
