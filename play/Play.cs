@@ -1,7 +1,8 @@
 // The start: opens the boot scene (DATABASE and LoadPrefs, which opens the main menu) or, with
 // "editor", the battle scene as the map editor; then reads commands from standard input, one a
 // line, and prints what the screen shows after each:
-//   tap NAME | tap ROW COL | key K | wait SECONDS | set FIELD VALUE | show | quit
+//   tap NAME | tap NAME K (the K-th so named) | tap ROW COL | key K | wait SECONDS | set FIELD VALUE |
+//   show | quit
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -63,17 +64,20 @@ public static partial class Play
 				if (w.Length == 3 && int.TryParse(w[1], out int row) && int.TryParse(w[2], out int col))
 				{
 					Tile tile = TileAt(row, col);
-					if (tile) Tap(tile.gameObject);
+					if (tile) note = Tap(tile.gameObject);
 					else note = "no tile at " + row + " " + col;
 				}
-				else if (w.Length >= 2)
+				else if (w.Length == 2 || w.Length == 3 && int.TryParse(w[2], out _))
 				{
-					string name = string.Join(" ", w.Skip(1));
-					GameObject go = Engine.Objects.Where(g => (g.name == name || g.name == name + "(Clone)") && g.activeInHierarchy).OrderBy(g => g.GetComponent<Collider>() ? 0 : 1).FirstOrDefault();
-					if (go) Tap(go);
-					else note = "nothing named " + name;
+					// Of several objects so named (map nodes, say), the K-th: tap NAME K.
+					string name = w[1];
+					int k = w.Length == 3 ? int.Parse(w[2]) : 1;
+					GameObject go = Engine.Objects.Where(g => (g.name == name || g.name == name + "(Clone)") && g.activeInHierarchy)
+						.OrderBy(g => g.GetComponent<Collider>() ? 0 : 1).Skip(k - 1).FirstOrDefault();
+					if (go) note = Tap(go);
+					else note = "nothing named " + name + (k > 1 ? " " + k : "");
 				}
-				else note = "tap NAME or tap ROW COL";
+				else note = "tap NAME, tap NAME K or tap ROW COL";
 				break;
 			case "key":
 				if (w.Length == 2)
@@ -93,7 +97,7 @@ public static partial class Play
 			case "show":
 				break;
 			default:
-				note = "commands: tap NAME, tap ROW COL, key K, wait SECONDS, set FIELD VALUE, show, quit";
+				note = "commands: tap NAME, tap NAME K, tap ROW COL, key K, wait SECONDS, set FIELD VALUE, show, quit";
 				break;
 		}
 		return note == null ? Show() : note + "\n" + Show();
@@ -113,14 +117,16 @@ public static partial class Play
 	}
 
 	// Touches the object's collider centre as the camera shows it once the camera has come to rest.
-	static void Tap(GameObject go)
+	static string Tap(GameObject go)
 	{
+		if (!Camera.main) return "no camera in this scene";
 		for (int i = 0; i < 90 && Moving(); i++) Engine.Frame();
 		Collider c = go.GetComponent<Collider>();
 		Vector3 centre = c ? c.bounds.center : go.transform.position;
 		Vector3 screen = Camera.main.WorldToScreenPoint(centre);
 		Input.Touch(new Vector2(screen.x, screen.y));
 		Engine.Run(settle);
+		return null;
 	}
 
 	static bool Moving()

@@ -49,9 +49,9 @@ public partial class MotherBrain:MonoBehaviour
       
 			if (unit)
 			{
-				// Graveyard healing needs an adjacent graveyard owned by the active faction in one
-				// of the four orthogonal directions.
-				if (unit && unit.health < 100 && graveyardHeals[activeFaction-1] > 0)
+				// Graveyard healing is for the active faction's own units and needs an adjacent
+				// graveyard owned by that faction in one of the four orthogonal directions.
+				if (unit && unit.health < 100 && graveyardHeals[activeFaction-1] > 0 && unit.faction == activeFaction)
 				{
 					bool inGrave = false;
 				

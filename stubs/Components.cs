@@ -244,8 +244,8 @@ namespace UnityEngine
 	{
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		// The folder comes from a setting, GAME_DATA_PATH, with a default under the user's local data.
-		public static string persistentDataPath => Environment.GetEnvironmentVariable("GAME_DATA_PATH")
-			?? System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "tactics");
+		public static string persistentDataPath => System.IO.Directory.CreateDirectory(Environment.GetEnvironmentVariable("GAME_DATA_PATH")
+			?? System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "tactics")).FullName;
 		public static Action quit = () => Environment.Exit(0);
 		public static void Quit() => quit();
 	}
