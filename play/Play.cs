@@ -193,7 +193,7 @@ public static partial class Play
 				s.Append(r.ToString().PadLeft(2)).Append(": ").Append(string.Join(" | ", cells)).Append('\n');
 			}
 			s.Append("money ").Append(string.Join(" ", brain.money)).Append('\n');
-			s.Append("round ").Append(brain.currentRound).Append(" faction ").Append(brain.activeFaction).Append('\n');
+			s.Append("round ").Append(brain.currentRound).Append(" faction ").Append(brain.activeFaction).Append(brain.day ? " day" : " night").Append('\n');
 		}
 		return s.ToString();
 	}

@@ -708,6 +708,10 @@ public partial class MotherBrain : MonoBehaviour
 		if ((minRange < 1) || (minRange > range)) {
 			minRange = 1;
 		}
+		// Other tiles count only when the last step search started from the unit's own tile; a
+		// unit that cannot move and act gets no step search in reach, and the costs left are
+		// another unit's.
+		bool stepsFromHere = (this.selectedUnit.myTile.moveCost == 0);
 		Tile bestSpot = null;
 		float bestScore = 0;
 		for (int i = target.r - range; i <= target.r + range; i++) {
@@ -715,7 +719,7 @@ public partial class MotherBrain : MonoBehaviour
 				int distance = Mathf.Abs (i - target.r) + Mathf.Abs (j - target.c);
 				if ((i >= 0) && (i < this.grid.row.Length) && (j >= 0) && (j < this.grid.row [i].column.Length) && (distance >= minRange) && (distance <= range)) {
 					Tile spot = this.grid.row [i].column [j];
-					if (spot && ((spot == this.selectedUnit.myTile) || (spot.validMoveTarget && (spot.moveCost > 0)))) {
+					if (spot && ((spot == this.selectedUnit.myTile) || (stepsFromHere && spot.validMoveTarget && (spot.moveCost > 0)))) {
 						int cost = 0;
 						if (spot != this.selectedUnit.myTile) {
 							cost = spot.moveCost;

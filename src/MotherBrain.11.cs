@@ -351,8 +351,9 @@ public partial class MotherBrain : MonoBehaviour {
 				countedTeams[i] = false;
 			}
 		
-			// teams holds 1-based team numbers. Victory is declared when exactly one team still
-			// has a player or AI left; if none remains, neither flag is set.
+			// teams holds 1-based team numbers. The game ends when exactly one team still has a
+			// player or AI left: victory if a human is on it, else defeat; if none remains, neither
+			// flag is set.
 			for(var i=0; players.Length > i; i++)
 			{
 				if(players[i] == PlayerStatus.player || players[i] == PlayerStatus.AI)
@@ -367,7 +368,12 @@ public partial class MotherBrain : MonoBehaviour {
 			}
 		
 			if(teamsStandingCount == 1)
-			victory = true;
+			{
+				if(players.Contains(PlayerStatus.player))
+				victory = true;
+				else
+				defeat = true;
+			}
 		}
 	}//checkForVictory
 	

@@ -595,7 +595,7 @@ public TextMesh unitCountText;
 		editorControls();
 		else//GAMEMODE
 		{
-				if(Input.GetKeyDown("v"))
+				if(Input.GetKeyDown("v") && !victoryScreenEnabled)
 				{
 					victory = true;
 					victoryScreenEnabled = true;

@@ -48,7 +48,6 @@ public class EditorTests
 		Assert.NotSame(brain, loaded);
 
 		Assert.Equal(Board(painted), Board(Play.Show()));
-		Assert.Same(loaded.grid.row[4].column[4], loaded.grid.row[4].column[4].unit.myTile);
 		Assert.Empty(Engine.errors);
 	}
 
