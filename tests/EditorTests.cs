@@ -38,7 +38,8 @@ public class EditorTests
 		Assert.Equal(UnitType.rifleman, row4[4].unit.unitType);
 		Assert.Equal(2, row4[4].unit.faction);
 
-		// The editor opens the saved string as a map of its own, as it opens any map.
+		// A battle opens the saved string as a map of its own, as it opens any map.
+		Play.editor = false;
 		Database DB = brain.DB;
 		DB.maps[0].terrain = DB.editorMap;
 		DB.levelToLoad = 0;
