@@ -347,11 +347,10 @@ public partial class MenuBrain : MonoBehaviour {
 				}
 				else if( showMissionSelect ) {
 					ray = cameraLens.ScreenPointToRay(TouchPosition);
-					// Any menu object other than the boost button goes back to legend select. The
-					// boost button itself is renamed to the product ID while it is offered.
+					// Any menu object other than the boost button goes back to legend select.
 					if( Physics.Raycast(ray, out hit, 10, menuMask) ) {
 						Transform objectHit = hit.transform;
-						if( objectHit.name == "JSBoostButton" || objectHit == boostButton) StartCoroutine(centerIAPButton());
+						if( objectHit.name == "JSBoostButton") StartCoroutine(centerIAPButton());
 						else StartCoroutine(cancelToLegendSelect());
 					}
 					if( Physics.Raycast(ray, out hit, 10, mapMask) ) {

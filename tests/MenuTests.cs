@@ -31,7 +31,7 @@ public class MenuTests
 	static string OpenBoostOffer(MenuBrain menu)
 	{
 		string productID = menu.DB.legends[0].productID;
-		Do("tap Title", "tap Legends", "tap Select", "tap " + productID);
+		Do("tap Title", "tap Legends", "tap Select", "tap JSBoostButton");
 		return productID;
 	}
 
@@ -41,8 +41,8 @@ public class MenuTests
 		MenuBrain menu = Boot();
 		Legend legend = menu.DB.legends[0];
 		int level = legend.level, xp = legend.xp;
-		string productID = OpenBoostOffer(menu);
-		Do("tap " + productID);
+		OpenBoostOffer(menu);
+		Do("tap JSBoostButton");
 		Assert.Equal(level, legend.level);
 		Assert.Equal(xp, legend.xp);
 		Assert.Equal("Purchase Failed", menu.purchaseText.text);
@@ -58,7 +58,7 @@ public class MenuTests
 		Billing.Store.SetPaid(productID, true);
 		try
 		{
-			Do("tap " + productID);
+			Do("tap JSBoostButton");
 		}
 		finally
 		{
