@@ -129,6 +129,20 @@ public class EndingTests
 	}
 
 	[Fact]
+	public void ChallengeTwoIsWonWhenAllThreeEnemiesAreDestroyed()
+	{
+		Database DB = Boot();
+		DB.legends[0].challengeMissions[0].score = 1;
+		Do("tap Title", "tap Challenge", "tap Select", "tap MapNode 2", "tap MapNode 2", "wait 3");
+		MotherBrain brain = Brain();
+		Assert.Equal(VictoryCondition.defeatAll, DB.victoryCondition);
+		Unit legend = brain.grid.row[1].column[1].unit;
+		foreach (Unit enemy in brain.masterUnitArray.Where(u => u.faction != 1).ToArray()) legend.StartCoroutine(enemy.die(legend));
+		Do("wait 3");
+		Assert.Equal("Victory!", brain.victoryText[0].text);
+	}
+
+	[Fact]
 	public void SaveAndExitResumesTheBattleAsItWas()
 	{
 		Boot();

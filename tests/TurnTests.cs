@@ -82,6 +82,15 @@ public class TurnTests
 	}
 
 	[Fact]
+	public void TheGraveyardOffersTheUnitsItBuilds()
+	{
+		MotherBrain brain = Battle();
+		Do("tap 5 5");
+		Assert.Equal(new[] { UnitType.ghoul, UnitType.warlock },
+			brain.unitPurchaseSlots.Where(s => s.myUnit).Select(s => s.myUnit.unitType));
+	}
+
+	[Fact]
 	public void EndingBothTurnsStartsANightRoundForFactionOne()
 	{
 		MotherBrain brain = Battle();
