@@ -1,8 +1,8 @@
 // The start: opens the boot scene (DATABASE and LoadPrefs, which opens the main menu) or, with
-// "editor", the battle scene as the map editor; then reads commands from standard input, one a
-// line, and prints what the screen shows after each:
-//   tap NAME | tap NAME K (the K-th so named) | tap ROW COL | key K | wait SECONDS | set FIELD VALUE |
-//   show | quit
+// "editor" (and a map number N), the battle scene as the map editor; then reads commands from
+// standard input, one a line, and prints what the screen shows after each:
+//   tap NAME | tap NAME K (the K-th so named) | tap ROW COL | tap right ROW COL | key K |
+//   wait SECONDS | set FIELD VALUE | show | quit
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,7 +19,8 @@ public static partial class Play
 
 	public static void Main(string[] args)
 	{
-		Boot(args.Contains("editor"));
+		bool editorMode = args.Length > 0 && args[0] == "editor";
+		Boot(editorMode, editorMode && args.Length > 1 ? int.Parse(args[1]) : -1);
 		Console.WriteLine(Show());
 		string line;
 		while ((line = Console.ReadLine()) != null)
@@ -30,8 +31,9 @@ public static partial class Play
 		}
 	}
 
-	// Opens the boot scene (or the editor) and runs until its first scene stands.
-	public static void Boot(bool editorMode = false)
+	// Opens the boot scene (or the editor on map `level`, -1 for an empty grid) and runs until its
+	// first scene stands.
+	public static void Boot(bool editorMode = false, int level = -1)
 	{
 		editor = editorMode;
 		if (data.ValueKind == System.Text.Json.JsonValueKind.Undefined) LoadData();
@@ -41,7 +43,7 @@ public static partial class Play
 		if (editor)
 		{
 			Database DB = GameObject.Find("DATABASE").GetComponent<Database>();
-			DB.levelToLoad = -1;
+			DB.levelToLoad = level;
 			SceneManager.LoadScene("main");
 			Engine.Frame();
 		}
@@ -67,6 +69,12 @@ public static partial class Play
 					if (tile) note = Tap(tile.gameObject);
 					else note = "no tile at " + row + " " + col;
 				}
+				else if (w.Length == 4 && w[1] == "right" && int.TryParse(w[2], out row) && int.TryParse(w[3], out col))
+				{
+					// The right mouse button (the editor removes a doodad with it).
+					Tile tile = TileAt(row, col);
+					note = tile ? Tap(tile.gameObject, 1) : "no tile at " + row + " " + col;
+				}
 				else if (w.Length == 2 || w.Length == 3 && int.TryParse(w[2], out _))
 				{
 					// Of several objects so named (map nodes, say), the K-th: tap NAME K.
@@ -77,7 +85,7 @@ public static partial class Play
 					if (go) note = Tap(go);
 					else note = "nothing named " + name + (k > 1 ? " " + k : "");
 				}
-				else note = "tap NAME, tap NAME K or tap ROW COL";
+				else note = "tap NAME, tap NAME K, tap ROW COL or tap right ROW COL";
 				break;
 			case "key":
 				if (w.Length == 2)
@@ -97,7 +105,7 @@ public static partial class Play
 			case "show":
 				break;
 			default:
-				note = "commands: tap NAME, tap NAME K, tap ROW COL, key K, wait SECONDS, set FIELD VALUE, show, quit";
+				note = "commands: tap NAME, tap NAME K, tap ROW COL, tap right ROW COL, key K, wait SECONDS, set FIELD VALUE, show, quit";
 				break;
 		}
 		return note == null ? Show() : note + "\n" + Show();
@@ -116,15 +124,17 @@ public static partial class Play
 		return brain.grid.row[row].column[col];
 	}
 
-	// Touches the object's collider centre as the camera shows it once the camera has come to rest.
-	static string Tap(GameObject go)
+	// Touches the object's collider centre as the camera shows it once the camera has come to rest
+	// (or clicks it with another mouse button).
+	static string Tap(GameObject go, int button = 0)
 	{
 		if (!Camera.main) return "no camera in this scene";
 		for (int i = 0; i < 90 && Moving(); i++) Engine.Frame();
 		Collider c = go.GetComponent<Collider>();
 		Vector3 centre = c ? c.bounds.center : go.transform.position;
 		Vector3 screen = Camera.main.WorldToScreenPoint(centre);
-		Input.Touch(new Vector2(screen.x, screen.y));
+		if (button == 0) Input.Touch(new Vector2(screen.x, screen.y));
+		else Input.Click(button, new Vector2(screen.x, screen.y));
 		Engine.Run(settle);
 		return null;
 	}
@@ -165,11 +175,15 @@ public static partial class Play
 		var s = new StringBuilder();
 		s.Append("scene ").Append(SceneManager.GetActiveScene().name).Append('\n');
 		var shown = new HashSet<(Transform, string)>();
+		Camera cam = Camera.main;
 		foreach (GameObject g in Engine.Objects.Where(g => g.activeInHierarchy))
 		{
 			TextMesh t = g.GetComponent<TextMesh>();
 			Renderer r = g.GetComponent<Renderer>();
 			if (!t || r && !r.enabled || string.IsNullOrEmpty(t.text)) continue;
+			// Only what the camera sees: a hidden screen is moved out of its view.
+			Vector3 v = cam ? cam.WorldToViewportPoint(g.transform.position) : default;
+			if (cam && (v.x < 0 || v.x > 1 || v.y < 0 || v.y > 1 || v.z < cam.nearClipPlane || v.z > cam.farClipPlane)) continue;
 			// A text's shadow copy (the same text beside it) is shown once.
 			Transform parent = g.transform.parent;
 			if (!shown.Add((parent, t.text)) && g.name.EndsWith("hadow")) continue;
@@ -194,6 +208,7 @@ public static partial class Play
 			}
 			s.Append("money ").Append(string.Join(" ", brain.money)).Append('\n');
 			s.Append("round ").Append(brain.currentRound).Append(" faction ").Append(brain.activeFaction).Append(brain.day ? " day" : " night").Append('\n');
+			if (brain.editorMode) s.Append("editorMap: ").Append(brain.DB.editorMap).Append('\n');
 		}
 		return s.ToString();
 	}

@@ -77,7 +77,7 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5;
-		public float nearClipPlane = 0.3f;
+		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
 		public RenderTexture targetTexture;
 		public static Camera main => (Camera)Object.FindObjectsOfType(typeof(Camera)).Cast<Camera>().OrderBy(c => c.tag == "MainCamera" ? 0 : 1).FirstOrDefault(c => c.enabled);
 		float aspect => (float)Screen.width / Screen.height;
@@ -86,11 +86,16 @@ namespace UnityEngine
 			transform.position + transform.right * ((v.x - 0.5f) * 2 * orthographicSize * aspect) + transform.up * ((v.y - 0.5f) * 2 * orthographicSize) + transform.forward * v.z;
 		public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z));
 		public Ray ScreenPointToRay(Vector3 s) => new Ray(ScreenToWorldPoint(new Vector3(s.x, s.y, nearClipPlane)), transform.forward);
-		public Vector3 WorldToScreenPoint(Vector3 p)
+		public Vector3 WorldToViewportPoint(Vector3 p)
 		{
 			Vector3 d = p - transform.position;
-			return new Vector3((Vector3.Dot(d, transform.right) / (2 * orthographicSize * aspect) + 0.5f) * Screen.width,
-				(Vector3.Dot(d, transform.up) / (2 * orthographicSize) + 0.5f) * Screen.height, Vector3.Dot(d, transform.forward));
+			return new Vector3(Vector3.Dot(d, transform.right) / (2 * orthographicSize * aspect) + 0.5f,
+				Vector3.Dot(d, transform.up) / (2 * orthographicSize) + 0.5f, Vector3.Dot(d, transform.forward));
+		}
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			Vector3 v = WorldToViewportPoint(p);
+			return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
 		}
 	}
 

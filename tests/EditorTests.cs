@@ -38,6 +38,18 @@ public class EditorTests
 		Assert.Equal(UnitType.rifleman, row4[4].unit.unitType);
 		Assert.Equal(2, row4[4].unit.faction);
 
+		Assert.Contains("editorMap: " + brain.DB.editorMap, painted);
+
+		// A doodad painted, then removed with the right button: the map string changes each time.
+		Play.Command("set paintMode doodads");
+		string map = brain.DB.editorMap;
+		Play.Command("tap 5 5");
+		Assert.NotEqual(map, brain.DB.editorMap);
+		Assert.Single(GameObject.FindGameObjectsWithTag("Doodad"));
+		Play.Command("tap right 5 5");
+		Assert.Equal(map, brain.DB.editorMap);
+		Assert.Empty(GameObject.FindGameObjectsWithTag("Doodad"));
+
 		// A battle opens the saved string as a map of its own, as it opens any map.
 		Play.editor = false;
 		Database DB = brain.DB;

@@ -25,6 +25,8 @@ public class PlayTests
 		string screen = Play.Command("tap Title");
 		Assert.True(menu.showMainMenu);
 		Assert.Contains("StoryMode/text: Story Mode", screen);
+		// The other screens are out of the camera's view.
+		Assert.DoesNotContain("Restore Purchases", screen);
 		Assert.Empty(Engine.errors);
 	}
 }
