@@ -626,12 +626,12 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
     /// <summary>
     /// Runs step currentCinematicStep of activeCinematic: it shows the step's dialog, plays its
     /// sound and applies its portrait commands. When the index is past the last step, it starts the
-    /// mission instead, as it does at once for a map with no story cinematic (-1). Something
-    /// outside this method must advance currentCinematicStep and call this again.
+    /// mission instead. Something outside this method must advance currentCinematicStep and call
+    /// this again.
     /// </summary>
     public virtual void executeCinematicStep()
     {
-        if (activeCinematic == -1 || currentCinematicStep >= ( DB.cinematics[activeCinematic].steps.Length ))
+        if (currentCinematicStep >= ( DB.cinematics[activeCinematic].steps.Length ))
         {
             StartCoroutine(startMission());
         }

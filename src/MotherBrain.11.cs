@@ -351,9 +351,8 @@ public partial class MotherBrain : MonoBehaviour {
 				countedTeams[i] = false;
 			}
 		
-			// teams holds 1-based team numbers. The game ends when exactly one team still has a
-			// player or AI left: victory if a human is on it, else defeat; if none remains, neither
-			// flag is set.
+			// teams holds 1-based team numbers. Victory is declared when exactly one team still
+			// has a player or AI left; if none remains, neither flag is set.
 			for(var i=0; players.Length > i; i++)
 			{
 				if(players[i] == PlayerStatus.player || players[i] == PlayerStatus.AI)
@@ -368,12 +367,7 @@ public partial class MotherBrain : MonoBehaviour {
 			}
 		
 			if(teamsStandingCount == 1)
-			{
-				if(players.Contains(PlayerStatus.player))
-				victory = true;
-				else
-				defeat = true;
-			}
+			victory = true;
 		}
 	}//checkForVictory
 	

@@ -595,7 +595,7 @@ public TextMesh unitCountText;
 		editorControls();
 		else//GAMEMODE
 		{
-				if(Input.GetKeyDown("v") && !victoryScreenEnabled)
+				if(Input.GetKeyDown("v"))
 				{
 					victory = true;
 					victoryScreenEnabled = true;

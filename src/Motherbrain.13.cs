@@ -73,8 +73,7 @@ public IEnumerator endTurn (bool AItriggered) {
 	//reset aggroDefenders
 	aggroDefenders = true;
 	turnWarmup = true;
-	// After a crossfade the turn start waits for it too, so income is paid at the new day or night rate.
-	turnWarmupTimer = Mathf.Max(1.75f, delay);
+	turnWarmupTimer = 1.75f;
 	nextUnitDelay = 1.5f;
 }
 public IEnumerator fight (Unit attacker,Building defender,bool AItriggered) {

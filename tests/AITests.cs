@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Setup;
 
 // An AI faction's turn, played by MotherBrain's own Update in the battle scene of play/.
 public class AITests
@@ -11,9 +12,7 @@ public class AITests
 	[Fact]
 	public void AnAIFactionAttacksCapturesWalksAndEndsItsTurn()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
-		Engine.Reset();
-		Play.Boot();
+		Boot();
 		Database DB = GameObject.Find("DATABASE").GetComponent<Database>();
 		// Desert, columns 0-12 and rows 0-6. Faction 1 (AI): a rifleman (range 2-3) at (0,0) two
 		// tiles from a gunslinger of faction 2 at (0,2); a gunslinger at (6,2) beside a neutral

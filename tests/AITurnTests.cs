@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Setup;
 
 // The AI faction's whole turn in play/'s default custom battle (map 4 of data/game.json, "Twin
 // Towns": the human is faction 1; the AI, faction 2, has its legend on (8,11), a gunslinger on (9,11)
@@ -12,11 +13,8 @@ public class AITurnTests
 	[Fact]
 	public void TheAIMovesItsUnitsBuysAUnitAndHandsTheTurnBack()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
-		Engine.Reset();
-		Play.Boot();
-		foreach (string c in new[] { "tap Title", "tap Custom", "tap ContinueButton", "tap StartBattle", "wait 5", "tap EndTurn", "tap EndTurn", "wait 2" })
-			Play.Command(c);
+		Boot();
+		Do("tap Title", "tap Custom", "tap ContinueButton", "tap StartBattle", "wait 5", "tap EndTurn", "tap EndTurn", "wait 2");
 		MotherBrain brain = GameObject.Find("MOTHERBRAIN").GetComponent<MotherBrain>();
 		Unit legend = brain.grid.row[8].column[11].unit, gunslinger = brain.grid.row[9].column[11].unit;
 		Assert.Equal(2, brain.activeFaction);

@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Setup;
 
 // The battle as the program runs it: a custom game started from the menu, then taps on the board.
 // The board (the first two-player map's, replaced): desert 14 x 11, cover on (2,3) and (4,3),
@@ -16,9 +17,7 @@ public class BattleTests
 
 	static MotherBrain Battle(params string[] units)
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
-		Engine.Reset();
-		Play.Boot();
+		Boot();
 		string[] t = Enumerable.Repeat("00", 11 * 14).ToArray();
 		t[2 * 14 + 3] = t[4 * 14 + 3] = "50";
 		t[3 * 14 + 4] = "10";
@@ -36,21 +35,11 @@ public class BattleTests
 		return brain;
 	}
 
-	static string Do(params string[] commands)
-	{
-		string screen = null;
-		foreach (string c in commands) screen = Play.Command(c);
-		Assert.Empty(Engine.errors);
-		return screen;
-	}
-
 	[Fact]
 	public void TheBoardIsDrawnAsTheMapSays()
 	{
 		// Ghost Town (map 7 of the data): a night map whose road runs from edge to edge over a bridge.
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
-		Engine.Reset();
-		Play.Boot();
+		Boot();
 		GameObject.Find("DATABASE").GetComponent<Database>().levelToLoad = 7;
 		SceneManager.LoadScene("main");
 		string screen = Do("wait 1");

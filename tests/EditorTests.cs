@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Setup;
 
 // The map editor as `play editor` runs it: taps paint by paint mode and brush, and each change is
 // saved to DB.editorMap in the map string that loadMap reads.
@@ -12,9 +13,7 @@ public class EditorTests
 	[Fact]
 	public void PaintedBoardIsSavedAndLoadsBackTheSame()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
-		Engine.Reset();
-		Play.Boot(true);
+		Boot(editor: true);
 
 		Play.Command("set terrainBrush water");
 		Play.Command("tap 3 3");

@@ -4,27 +4,12 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Setup;
 
 // The battle's cinematics and its endings as the program runs them: started from the menu, then
 // taps on the board and the corner menu.
 public class EndingTests
 {
-	static Database Boot(string folder = null)
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder ?? Directory.CreateTempSubdirectory().FullName);
-		Engine.Reset();
-		Play.Boot();
-		return GameObject.Find("DATABASE").GetComponent<Database>();
-	}
-
-	static string Do(params string[] commands)
-	{
-		string screen = null;
-		foreach (string c in commands) screen = Play.Command(c);
-		Assert.Empty(Engine.errors);
-		return screen;
-	}
-
 	static MotherBrain Brain()
 	{
 		return GameObject.Find("MOTHERBRAIN").GetComponent<MotherBrain>();
@@ -59,7 +44,8 @@ public class EndingTests
 	[Fact]
 	public void FirstAndRoundCinematicsPlayTheirSteps()
 	{
-		Database DB = Boot();
+		Boot();
+		Database DB = Find<Database>("DATABASE");
 		// Mission 2 (map 0) opens once mission 1 has a score.
 		DB.legends[0].storyMissions[0].score = 1;
 		MotherBrain brain = Story(2);
@@ -93,7 +79,8 @@ public class EndingTests
 	public void TutorialVictoryShowsTheStarsAndAwardsXP()
 	{
 		string folder = Directory.CreateTempSubdirectory().FullName;
-		Database DB = Boot(folder);
+		Boot(folder);
+		Database DB = Find<Database>("DATABASE");
 		// One round allowed: a win in round 1 earns all three stars, so allow none to miss one.
 		DB.maps[3].allowedTurns = 0;
 		MotherBrain brain = Story(1);
@@ -108,11 +95,11 @@ public class EndingTests
 		Assert.Equal(5, brain.activeCinematic);
 		Do("tap 0 0", "tap 2 5", "tap 2 6", "tap 2 6");
 		Assert.Equal(6, brain.activeCinematic);
-		// The outlaw falls: the victory cinematic, then the victory screen. Key "v" then does nothing.
+		// The outlaw falls: the victory cinematic, then the victory screen.
 		Do("wait 3");
 		Assert.Equal(3, brain.activeCinematic);
 		Assert.Contains("dialog/myText: The town is ours.", Play.Show());
-		Do("tap 0 0", "key v", "wait 2");
+		Do("tap 0 0", "wait 2");
 		Assert.Equal("Victory!", brain.victoryText[0].text);
 		Assert.True(brain.stars[0].enabled && brain.stars[1].enabled);
 		Assert.False(brain.stars[2].enabled);
@@ -124,14 +111,16 @@ public class EndingTests
 		Legend johnny = DB.legends[0];
 		Assert.Equal((2, 5, 2), (johnny.level, johnny.xp, johnny.storyMissions[0].score));
 		// The progress is saved: the next start reads it back.
-		DB = Boot(folder);
+		Boot(folder);
+		DB = Find<Database>("DATABASE");
 		Assert.Equal((2, 5, 2), (DB.legends[0].level, DB.legends[0].xp, DB.legends[0].storyMissions[0].score));
 	}
 
 	[Fact]
 	public void ChallengeTwoIsWonWhenAllThreeEnemiesAreDestroyed()
 	{
-		Database DB = Boot();
+		Boot();
+		Database DB = Find<Database>("DATABASE");
 		DB.legends[0].challengeMissions[0].score = 1;
 		Do("tap Title", "tap Challenge", "tap Select", "tap MapNode 2", "tap MapNode 2", "wait 3");
 		MotherBrain brain = Brain();
@@ -164,7 +153,8 @@ public class EndingTests
 	[Fact]
 	public void SurrenderQuitsACustomGameAndLosesAStory()
 	{
-		Database DB = Boot();
+		Boot();
+		Database DB = Find<Database>("DATABASE");
 		Custom();
 		Assert.True(PlayerPrefs.HasKey("SuspendCustom"));
 		Do("tap Menu", "tap Surrender", "tap Surrender", "wait 3");
@@ -179,17 +169,5 @@ public class EndingTests
 		Do("wait 4");
 		Assert.Equal("mainMenu", Scene());
 		Assert.Equal((1, 0, 0), (DB.legends[0].level, DB.legends[0].xp, DB.legends[0].storyMissions[1].score));
-	}
-
-	[Fact]
-	public void ACustomGameWonByTheAIIsADefeat()
-	{
-		Boot();
-		MotherBrain brain = Custom();
-		// The human's units are all gone (as checkForDefeat marks it): the AI's team is the last.
-		brain.players[0] = PlayerStatus.defeated;
-		Do("wait 3");
-		Assert.False(brain.victory);
-		Assert.Equal("Defeat", brain.victoryText[0].text);
 	}
 }

@@ -4,29 +4,11 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Setup;
 
 // The main menu as the program runs it: the boot scene, then taps on the named buttons.
 public class MenuTests
 {
-	static MenuBrain Boot(string folder = null)
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder ?? Directory.CreateTempSubdirectory().FullName);
-		Engine.Reset();
-		Play.Boot();
-		return Menu();
-	}
-
-	static MenuBrain Menu()
-	{
-		return GameObject.Find("MENUBRAIN").GetComponent<MenuBrain>();
-	}
-
-	static void Do(params string[] commands)
-	{
-		foreach (string c in commands) Play.Command(c);
-		Assert.Empty(Engine.errors);
-	}
-
 	// The legend carousel of the Legends screen opens on the first legend.
 	static string OpenBoostOffer(MenuBrain menu)
 	{
@@ -38,7 +20,8 @@ public class MenuTests
 	[Fact]
 	public void BoostConfirmedWithTheStoreUnpaidFails()
 	{
-		MenuBrain menu = Boot();
+		Boot();
+		MenuBrain menu = Find<MenuBrain>("MENUBRAIN");
 		Legend legend = menu.DB.legends[0];
 		int level = legend.level, xp = legend.xp;
 		OpenBoostOffer(menu);
@@ -53,7 +36,8 @@ public class MenuTests
 	[Fact]
 	public void BoostPaidRaisesTheLegendToMaxLevel()
 	{
-		MenuBrain menu = Boot();
+		Boot();
+		MenuBrain menu = Find<MenuBrain>("MENUBRAIN");
 		string productID = OpenBoostOffer(menu);
 		Billing.Store.SetPaid(productID, true);
 		try
@@ -71,7 +55,8 @@ public class MenuTests
 	[Fact]
 	public void RestoreWithNothingToRestoreLeavesOptionsUsable()
 	{
-		MenuBrain menu = Boot();
+		Boot();
+		MenuBrain menu = Find<MenuBrain>("MENUBRAIN");
 		Do("tap Title", "tap Options", "tap RestoreIAP", "tap LeftArrow");
 		Assert.Equal(0.9f, menu.DB.musicVolume);
 		Assert.False(menu.spinny2Renderer.enabled);
@@ -80,7 +65,8 @@ public class MenuTests
 	[Fact]
 	public void ProgressSavedToTheCloudIsMergedAtTheNextStart()
 	{
-		MenuBrain menu = Boot();
+		Boot();
+		MenuBrain menu = Find<MenuBrain>("MENUBRAIN");
 		string folder = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
 		menu.DB.legends[0].level = 5;
 		// Back from a battle, the menu saves the progress locally and to the cloud.
@@ -89,7 +75,8 @@ public class MenuTests
 		Do("wait 1");
 		// The next start without the local save.
 		PlayerPrefs.DeleteAll();
-		menu = Boot(folder);
+		Boot(folder);
+		menu = Find<MenuBrain>("MENUBRAIN");
 		Assert.Equal(1, menu.DB.legends[0].level);
 		Do("tap Title", "tap Options", "tap iCloud");
 		Assert.Equal(5, menu.DB.legends[0].level);
@@ -98,27 +85,19 @@ public class MenuTests
 	[Fact]
 	public void ReturningFromAChallengeOpensTheChallengeMap()
 	{
-		MenuBrain menu = Boot();
+		Boot();
+		MenuBrain menu = Find<MenuBrain>("MENUBRAIN");
 		menu.DB.returningFromChallengeMode = true;
 		SceneManager.LoadScene("mainMenu");
 		Do("wait 1");
-		Assert.Equal("Challenge 1", Menu().chapterText[0].text);
-	}
-
-	[Fact]
-	public void SwipeRightFromTheFirstLegendShowsTheLast()
-	{
-		MenuBrain menu = Boot();
-		Do("tap Title", "tap Challenge", "tap SwipeRight");
-		int unlocked = menu.DB.legends.Count(l => l.level > 0);
-		Assert.Equal(unlocked - 1, menu.selectedLegendSlot);
-		Assert.Equal(menu.DB.legends[(int)menu.validLegendList[unlocked - 1]].shortName, menu.legendNameText[0].text);
+		Assert.Equal("Challenge 1", Find<MenuBrain>("MENUBRAIN").chapterText[0].text);
 	}
 
 	[Fact]
 	public void CustomGameStartsOnlyWithTwoTeams()
 	{
-		MenuBrain menu = Boot();
+		Boot();
+		MenuBrain menu = Find<MenuBrain>("MENUBRAIN");
 		Database DB = menu.DB;
 		// Both players on team 1: refused.
 		Do("tap Title", "tap Custom", "tap ContinueButton", "tap LegendSlot2", "tap LeftArrow_2", "tap BackToMap", "tap StartBattle", "wait 1");

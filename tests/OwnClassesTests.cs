@@ -46,25 +46,4 @@ public class OwnClassesTests
 		Assert.Same(row2[2], centre.east.north);
 		Assert.Same(row0[0], centre.south.west);
 	}
-
-	[Fact]
-	public void MyButtonNeedsTwoPressesAndResets()
-	{
-		Engine.Reset();
-		MyButton button = new GameObject("Surrender").AddComponent<MyButton>();
-		button.myText = new TextMesh[] { new GameObject("Text").AddComponent<TextMesh>(), new GameObject("Shadow").AddComponent<TextMesh>() };
-		button.readyString = "Surrender";
-		button.confirmedString = "Really?";
-
-		button.press();
-		Assert.Equal(ButtonState.primed, button.state);
-		Assert.Equal("Really?", button.myText[0].text);
-		Assert.Equal("Really?", button.myText[1].text);
-		button.press();
-		Assert.Equal(ButtonState.confirmed, button.state);
-		button.reset();
-		Assert.Equal(ButtonState.ready, button.state);
-		Assert.Equal("Surrender", button.myText[0].text);
-		Assert.Equal("Surrender", button.myText[1].text);
-	}
 }

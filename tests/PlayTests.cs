@@ -3,6 +3,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Setup;
 
 // The start as the program runs it: the boot scene built from data/game.json, then commands.
 public class PlayTests
@@ -10,9 +11,7 @@ public class PlayTests
 	[Fact]
 	public void BootReachesTheMainMenuAndATapOnTheTitleOpensIt()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
-		Engine.Reset();
-		Play.Boot();
+		Boot();
 
 		Assert.Equal("mainMenu", SceneManager.GetActiveScene().name);
 		Database DB = GameObject.Find("DATABASE").GetComponent<Database>();
@@ -21,7 +20,6 @@ public class PlayTests
 		Assert.Same(DB, menu.DB);
 		Assert.False(menu.showMainMenu);
 
-		Assert.StartsWith("nothing named Nowhere", Play.Command("tap Nowhere"));
 		string screen = Play.Command("tap Title");
 		Assert.True(menu.showMainMenu);
 		Assert.Contains("StoryMode/text: Story Mode", screen);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static Setup;
 
 // The small scripts of the main menu scene as play/ builds it.
 public class SmallScriptsTests
@@ -9,10 +10,7 @@ public class SmallScriptsTests
 	[Fact]
 	public void FileIOWritesGameInfoOnIAndPrintsItBackOnO()
 	{
-		string folder = Directory.CreateTempSubdirectory().FullName;
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
-		Engine.Reset();
-		Play.Boot();
+		string folder = Boot();
 
 		Play.Command("key i");
 		Assert.Equal("TestString", File.ReadAllText(Path.Combine(folder, "gameInfo.txt")));

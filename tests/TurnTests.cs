@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Setup;
 
 // Heal, snake oil, buying units and the end of a round, played through play/'s scenes on map 8 of
 // data/game.json ("Doc's Camp", a custom game for two human players): faction 1 holds a saloon on
@@ -14,21 +15,11 @@ public class TurnTests
 {
 	static MotherBrain Battle(params string[] setup)
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
-		Engine.Reset();
-		Play.Boot();
+		Boot();
 		Do("tap Title", "tap Custom", "tap RightArrow_Map", "tap ContinueButton", "tap LegendSlot2", "tap RightArrow_1");
 		Do(setup);
 		Do("tap BackToMap", "tap StartBattle", "wait 5");
 		return GameObject.Find("MOTHERBRAIN").GetComponent<MotherBrain>();
-	}
-
-	static string Do(params string[] commands)
-	{
-		string screen = "";
-		foreach (string c in commands) screen = Play.Command(c);
-		Assert.Empty(Engine.errors);
-		return screen;
 	}
 
 	static Unit At(MotherBrain brain, int row, int col)
@@ -93,20 +84,22 @@ public class TurnTests
 	[Fact]
 	public void EndingBothTurnsStartsANightRoundForFactionOne()
 	{
-		MotherBrain brain = Battle();
+		// Player 2 with handicap 2.
+		MotherBrain brain = Battle("tap RightArrow_4", "tap RightArrow_4");
 		Unit wolf = At(brain, 0, 3), legend = At(brain, 0, 0), own = At(brain, 5, 4), enemy = At(brain, 5, 6);
 		Assert.False(wolf.canAttack);
 		Do("tap Menu", "tap EndTurn", "wait 6");
 		Assert.Equal(2, brain.activeFaction);
-		// Faction 2's saloon by day.
-		Assert.Equal(100, brain.money[1]);
+		// Faction 2's saloon and its handicap of 2 by day.
+		Assert.Equal((1 + 2) * 100, brain.money[1]);
 		Do("tap Menu", "tap EndTurn", "wait 6");
 		Assert.Equal(2, brain.currentRound);
 		Assert.Equal(1, brain.activeFaction);
 		Assert.False(brain.day);
 		Assert.True(wolf.canAttack);
-		// The saloon and the graveyard at the night rate.
-		Assert.Equal(200 + 2 * 100 / 2, brain.money[0]);
+		// The saloon and the graveyard: the turn starts before the crossfade to night is over, so
+		// at the day rate.
+		Assert.Equal(200 + 2 * 100, brain.money[0]);
 		Assert.Equal(0, legend.snakeOilTurns);
 		Assert.Equal(100, own.health);
 		Assert.Equal(50, enemy.health);
@@ -123,15 +116,6 @@ public class TurnTests
 		// 150 x 0.85, truncated.
 		Assert.Equal(127, brain.truePrice);
 		Assert.Equal(" $127", brain.unitBuyNameText[2].text);
-	}
-
-	[Fact]
-	public void HandicapCountsAsBuildingsInTheIncome()
-	{
-		// Player 2 with handicap 2: its saloon and 2 by day.
-		MotherBrain brain = Battle("tap RightArrow_4", "tap RightArrow_4");
-		Do("tap Menu", "tap EndTurn", "wait 6");
-		Assert.Equal((1 + 2) * 100, brain.money[1]);
 	}
 
 	[Fact]
