@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's components and services that these scripts call: rendering, text,
 // audio and animation (they only store their values, or do nothing), the orthographic camera, colliders
-// with Physics.Raycast, Time, Input fed by the host, Screen, Application, Debug, Resources and GUI.
+// with Physics.Raycast, Time, Input fed by the host, Screen, Application, Debug, Resources and GUI; and
+// Unity Analytics (UnityEngine.Analytics: CustomEvent only writes to the console).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -103,7 +104,6 @@ namespace UnityEngine
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float d) => origin + direction * d;
 	}
 
 	public struct RaycastHit
@@ -181,16 +181,13 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float time, deltaTime, unscaledDeltaTime;
+		public static float time, deltaTime;
 		public static float timeScale = 1;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
 		public Vector2 position;
-		public TouchPhase phase;
-		public int fingerId;
 	}
 
 	public enum KeyCode { None, Escape, Space, Return }
@@ -222,7 +219,7 @@ namespace UnityEngine
 			touch = null;
 			if (pendingTouches.Count > 0)
 			{
-				touch = new Touch { position = pendingTouches[0], phase = TouchPhase.Began };
+				touch = new Touch { position = pendingTouches[0] };
 				pendingTouches.RemoveAt(0);
 				mousePosition = touch.Value.position;
 				mouseButtons[0] = true;

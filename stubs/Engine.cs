@@ -70,7 +70,6 @@ namespace UnityEngine
 		{
 			if (pendingScene != null) { string s = pendingScene; pendingScene = null; LoadScene(s); }
 			frame++;
-			Time.unscaledDeltaTime = frameStep;
 			Time.deltaTime = frameStep * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Input.NextFrame();
@@ -159,7 +158,7 @@ namespace UnityEngine
 		// frame for WaitForEndOfFrame), WaitForSeconds on scaled time, a yielded coroutine waited for.
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			Coroutine c = new Coroutine { owner = owner, routine = routine, method = routine?.GetType().Name };
+			Coroutine c = new Coroutine { owner = owner, routine = routine };
 			coroutines.Add(c);
 			Step(c);
 			return c;
@@ -167,7 +166,7 @@ namespace UnityEngine
 
 		static void Step(Coroutine c)
 		{
-			if (c.stopped || !c.owner.alive) { Finish(c); return; }
+			if (!c.owner.alive) { Finish(c); return; }
 			bool more;
 			try { more = c.routine.MoveNext(); }
 			catch (Exception e) { Report(e); more = false; }
@@ -192,7 +191,7 @@ namespace UnityEngine
 			foreach (Coroutine c in coroutines.ToList())
 			{
 				if (c.done) continue;
-				if (c.stopped || !c.owner.alive) { Finish(c); continue; }
+				if (!c.owner.alive) { Finish(c); continue; }
 				if (c.child != null || c.endOfFrame != endOfFrame || c.waitFrame >= frame || Time.time < c.until - 1e-5f) continue;
 				Step(c);
 			}
@@ -284,8 +283,7 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string method;
-		internal bool done, stopped, endOfFrame;
+				internal bool done, endOfFrame;
 		internal int waitFrame;
 		internal float until;
 		internal Coroutine child;

@@ -33,7 +33,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object o) { if (o) Engine.destroyQueue.Add(o); }
 		public static void Destroy(Object o, float t) { if (o) Engine.delayedDestroy.Add((Time.time + t, o)); }
-		public static void DestroyImmediate(Object o) { if (o) Engine.DestroyNow(o); }
 		public static void DontDestroyOnLoad(Object o)
 		{
 			GameObject go = o is Component c ? c.gameObject : o as GameObject;
@@ -79,8 +78,6 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public Transform transform => (Transform)components[0];
 		public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-		public void SetActive(bool value) { activeSelf = value; }
-		public bool CompareTag(string t) => tag == t;
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type type)
@@ -110,7 +107,6 @@ namespace UnityEngine
 
 		public static GameObject Find(string name) => Engine.Live().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Live().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-		public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 		public static new Object[] FindObjectsOfType(Type type) => Object.FindObjectsOfType(type);
 
 		internal override bool alive => !destroyed;
@@ -124,7 +120,6 @@ namespace UnityEngine
 		public override string name { get { return owner.name; } set { owner.name = value; } }
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 		internal override bool alive => !destroyed && owner != null && !owner.destroyed;
-		public bool CompareTag(string t) => owner.tag == t;
 		public Component GetComponent(Type type) => owner.GetComponent(type);
 		public T GetComponent<T>() where T : class => owner.GetComponent<T>();
 		public Component GetComponent(string type) => owner.GetComponent(type);
@@ -148,9 +143,6 @@ namespace UnityEngine
 			MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
 			return StartCoroutine((IEnumerator)m.Invoke(this, null));
 		}
-		public void StopCoroutine(Coroutine c) { if (c != null) c.stopped = true; }
-		public void StopCoroutine(string methodName) { foreach (Coroutine c in Engine.coroutines) if (c.owner == this && c.method == methodName) c.stopped = true; }
-		public void StopAllCoroutines() { foreach (Coroutine c in Engine.coroutines) if (c.owner == this) c.stopped = true; }
 		public static void print(object message) => Debug.Log(message);
 	}
 
@@ -184,8 +176,6 @@ namespace UnityEngine
 		static float Div(float a, float b) => b == 0 ? a : a / b;
 
 		public Transform root => parentT == null ? this : parentT.root;
-		public int childCount => children.Count;
-		public Transform GetChild(int i) => children[i];
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 		public Transform Find(string n)
 		{
@@ -231,7 +221,6 @@ namespace UnityEngine
 		public Vector3 right => rotation * Vector3.right;
 		public void Rotate(float x, float y, float z) { localRotation = localRotation * Quaternion.Euler(x, y, z); }
 		public void Rotate(Vector3 e) => Rotate(e.x, e.y, e.z);
-		public void Translate(Vector3 v) { position = position + rotation * v; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]

@@ -1,6 +1,8 @@
 // Stand-in for the UnityScript and Boo runtimes that the converted scripts call: UnityBuiltins.parseInt/
 // parseFloat (invariant culture), Extensions.get_length, the Boo generator base classes that the
-// converted coroutine state machines extend, and RuntimeServices.UnboxInt32.
+// converted coroutine state machines extend, and RuntimeServices.UnboxInt32. Also one empty placeholder
+// type each for the SmoothMoves, Rewired and InControl plug-ins and for Unity's UnityEngine.UI, which the
+// scripts name only in `using` lines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
