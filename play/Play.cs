@@ -63,17 +63,13 @@ public static partial class Play
 		switch (w.Length > 0 ? w[0] : "")
 		{
 			case "tap":
-				if (w.Length == 3 && int.TryParse(w[1], out int row) && int.TryParse(w[2], out int col))
+				// "tap right ROW COL": with the right mouse button (the editor removes a doodad with it).
+				int right = w.Length == 4 && w[1] == "right" ? 1 : 0;
+				if (w.Length == 3 + right && int.TryParse(w[1 + right], out int row) && int.TryParse(w[2 + right], out int col))
 				{
 					Tile tile = TileAt(row, col);
-					if (tile) note = Tap(tile.gameObject);
+					if (tile) note = Tap(tile.gameObject, right);
 					else note = "no tile at " + row + " " + col;
-				}
-				else if (w.Length == 4 && w[1] == "right" && int.TryParse(w[2], out row) && int.TryParse(w[3], out col))
-				{
-					// The right mouse button (the editor removes a doodad with it).
-					Tile tile = TileAt(row, col);
-					note = tile ? Tap(tile.gameObject, 1) : "no tile at " + row + " " + col;
 				}
 				else if (w.Length == 2 || w.Length == 3 && int.TryParse(w[2], out _))
 				{
