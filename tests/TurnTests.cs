@@ -59,11 +59,7 @@ public class TurnTests
 	public void BuyingAUnitPaysItsPriceAndPutsItBesideTheSaloonDone()
 	{
 		MotherBrain brain = Battle();
-		Do("tap 1 1");
-		// The saloon builds doctors too, but this map does not allow them to faction 1.
-		Assert.Equal(new[] { UnitType.gunslinger, UnitType.rifleman, UnitType.snakeoil },
-			brain.unitPurchaseSlots.Where(s => s.myUnit).Select(s => s.myUnit.unitType));
-		Do("tap slot0", "tap slot0", "tap 1 2", "wait 1");
+		Do("tap 1 1", "tap slot0", "tap slot0", "tap 1 2", "wait 1");
 		Assert.Equal(200 - 100, brain.money[0]);
 		Unit bought = At(brain, 1, 2);
 		Assert.Equal(UnitType.gunslinger, bought.unitType);
@@ -72,12 +68,20 @@ public class TurnTests
 	}
 
 	[Fact]
-	public void TheGraveyardOffersTheUnitsItBuilds()
+	public void EachShopOffersTheUnitsThatBuildThereAndTheSaloonTheFallenLegend()
 	{
 		MotherBrain brain = Battle();
 		Do("tap 5 5");
-		Assert.Equal(new[] { UnitType.ghoul, UnitType.warlock },
+		Assert.Equal(new[] { UnitType.ghoul, UnitType.ghoulpack, UnitType.warlock, UnitType.vampire, UnitType.werewolf },
 			brain.unitPurchaseSlots.Where(s => s.myUnit).Select(s => s.myUnit.unitType));
+		// The saloon builds doctors too, but this map does not allow them to faction 1; its legend stands.
+		UnitType[] saloon = { UnitType.gunslinger, UnitType.rifleman, UnitType.snakeoil, UnitType.posse, UnitType.cavalry,
+			UnitType.bountyhunter, UnitType.slayer, UnitType.engineer };
+		Do("tap CancelShop", "wait 1", "tap 1 1");
+		Assert.Equal(saloon, brain.unitPurchaseSlots.Where(s => s.myUnit).Select(s => s.myUnit.unitType));
+		brain.StartCoroutine(At(brain, 0, 0).die(null));
+		Do("tap CancelShop", "wait 1", "tap 1 1");
+		Assert.Equal(saloon.Append(UnitType.mcgraw), brain.unitPurchaseSlots.Where(s => s.myUnit).Select(s => s.myUnit.unitType));
 	}
 
 	[Fact]
