@@ -671,7 +671,9 @@ public partial class MotherBrain : MonoBehaviour{
   if(targetTile.reachable == true){
    bestCapture = targetTile;
    AIFindBestCapturePosition(1);
-   if(bestTile != selectedUnit.myTile){ // If there is a best tile to attack and it's not myTile, move there, then attack
+   if(bestTile == null){ // No free tile beside the building: drop the selection as for a building out of reach
+    deselect();
+   }else if(bestTile != selectedUnit.myTile){ // If there is a best tile to attack and it's not myTile, move there, then attack
     autoConBuilding = true;
     moveCommand(bestTile);
     selectedTile = bestTile;

@@ -131,6 +131,19 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void ACaptureTapWithNoFreeTileBesideTheBuildingDropsTheSelection()
+	{
+		// Faction 1: gunslingers on the four tiles beside faction 2's saloon on (6,7), a rifleman on (4,7).
+		MotherBrain brain = Battle("5|7|0|1|100", "7|7|0|1|100", "6|6|0|1|100", "6|8|0|1|100", "4|7|1|1|100", "9|12|0|2|100");
+		Unit other = board[6][6].unit;
+
+		Do("tap 4 7", "tap 6 7", "wait 1");
+		Do("tap 6 6", "tap 6 4", "tap 6 4", "wait 2", "tap Menu", "tap EndTurn", "wait 1");
+		Assert.Same(other, board[6][4].unit);
+		Assert.Equal(2, brain.activeFaction);
+	}
+
+	[Fact]
 	public void MoveCostsFollowTheTerrainAndABridgeCostsAsRoad()
 	{
 		// An enemy gunslinger on (8,1), west of the road, the bridge and the rubble; its tap shows its reach only.
