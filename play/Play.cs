@@ -177,9 +177,9 @@ public static partial class Play
 			TextMesh t = g.GetComponent<TextMesh>();
 			Renderer r = g.GetComponent<Renderer>();
 			if (!t || r && !r.enabled || string.IsNullOrEmpty(t.text)) continue;
-			// Only what the camera sees: a hidden screen is moved out of its view.
+			// Only what the camera sees: a hidden screen is moved out of its view or scaled to nothing.
 			Vector3 v = cam ? cam.WorldToViewportPoint(g.transform.position) : default;
-			if (cam && (v.x < 0 || v.x > 1 || v.y < 0 || v.y > 1 || v.z < cam.nearClipPlane || v.z > cam.farClipPlane)) continue;
+			if (g.transform.lossyScale == Vector3.zero || cam && (v.x < 0 || v.x > 1 || v.y < 0 || v.y > 1 || v.z < cam.nearClipPlane || v.z > cam.farClipPlane)) continue;
 			// A text's shadow copy (the same text beside it) is shown once.
 			Transform parent = g.transform.parent;
 			if (!shown.Add((parent, t.text)) && g.name.EndsWith("hadow")) continue;
