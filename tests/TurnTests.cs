@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -71,17 +72,17 @@ public class TurnTests
 	public void EachShopOffersTheUnitsThatBuildThereAndTheSaloonTheFallenLegend()
 	{
 		MotherBrain brain = Battle();
+		IEnumerable<UnitType> Listed() => brain.unitPurchaseSlots.Where(s => s.myUnit).Select(s => s.myUnit.unitType);
 		Do("tap 5 5");
-		Assert.Equal(new[] { UnitType.ghoul, UnitType.ghoulpack, UnitType.warlock, UnitType.vampire, UnitType.werewolf },
-			brain.unitPurchaseSlots.Where(s => s.myUnit).Select(s => s.myUnit.unitType));
+		Assert.Equal(new[] { UnitType.ghoul, UnitType.ghoulpack, UnitType.warlock, UnitType.vampire, UnitType.werewolf }, Listed());
 		// The saloon builds doctors too, but this map does not allow them to faction 1; its legend stands.
 		UnitType[] saloon = { UnitType.gunslinger, UnitType.rifleman, UnitType.snakeoil, UnitType.posse, UnitType.cavalry,
 			UnitType.bountyhunter, UnitType.slayer, UnitType.engineer };
 		Do("tap CancelShop", "wait 1", "tap 1 1");
-		Assert.Equal(saloon, brain.unitPurchaseSlots.Where(s => s.myUnit).Select(s => s.myUnit.unitType));
+		Assert.Equal(saloon, Listed());
 		brain.StartCoroutine(At(brain, 0, 0).die(null));
 		Do("tap CancelShop", "wait 1", "tap 1 1");
-		Assert.Equal(saloon.Append(UnitType.mcgraw), brain.unitPurchaseSlots.Where(s => s.myUnit).Select(s => s.myUnit.unitType));
+		Assert.Equal(saloon.Append(UnitType.mcgraw), Listed());
 	}
 
 	[Fact]
