@@ -600,7 +600,7 @@ public partial class MenuBrain : MonoBehaviour {
 		// neighbours wrap: slot 3 shows A and slot 4 shows B.
 		if( validLegendList[selectedLegendSlot + 2] != LegendEnum.empty ) portrait = DB.legends[(int)validLegendList[selectedLegendSlot + 2]].portrait;
 		else if( validLegendList[selectedLegendSlot + 1] != LegendEnum.empty ) portrait = DB.legends[(int)validLegendList[0]].portrait;
-		else portrait = DB.legends[(int)validLegendList[1]].portrait;
+		else if( validLegendList[1] != LegendEnum.empty ) portrait = DB.legends[(int)validLegendList[1]].portrait;
 		legendSelectPortraitRenderers[4].material.mainTexture = portraitArt[(int)portrait];
 
 		// portraits to the left wrap around to the end of the list

@@ -311,6 +311,10 @@ public partial class MenuBrain : MonoBehaviour
                         {
                             setTileArt("Road_Butt_E");
                         }
+                        else
+                        {
+                            setTileArt("Road_Solo");
+                        }
                     }
                     else if (tempTile.terrain == TerrainType.water)
                     {

@@ -516,11 +516,10 @@ public partial class MenuBrain : MonoBehaviour
 						self.selectedLegendSlot = self.selectedLegendSlot - 1;
 						if (self.selectedLegendSlot < 0)
 						{
-							// Moving back from slot 0 wraps to the last non-empty slot. The loop
-							// stops at slot 1, so it leaves the slot at -1 if only slot 0 holds a
-							// legend. Setting slot to 0 ends the loop after the first match,
-							// scanning from the end.
-							for (int slot = self.validLegendList.Length - 1; slot > 0; slot--)
+							// Moving back from slot 0 wraps to the last non-empty slot, which is
+							// slot 0 itself when only it holds a legend. Setting slot to 0 ends the
+							// loop after the first match, scanning from the end.
+							for (int slot = self.validLegendList.Length - 1; slot >= 0; slot--)
 							{
 								if (self.validLegendList[slot] != LegendEnum.empty)
 								{

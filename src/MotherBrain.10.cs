@@ -227,7 +227,7 @@ public partial class MotherBrain : MonoBehaviour
 					// The upper range is raised to 5 only for this search and then set back.
 					this.selectedUnit.attackRange.y = 5;
 					this.AIFindBestAttackPosition (5, 3);
-					this.selectedUnit.attackRange.y = 1;
+					this.selectedUnit.attackRange.y = 0;
 					if (this.bestTile) {
 						this.generatePath (this.bestTile, this.selectedUnit);
 						this.bestTile = this.selectedUnit.truncatePath ();
@@ -1110,7 +1110,7 @@ public partial class MotherBrain : MonoBehaviour
 			this.tileSelectEffect.Stop ();
 		}
 		else {
-			if (this.DB.cinematics [this.activeCinematic].steps [this.currentCinematicStep].soundTrigger != -1) {
+			if (this.DB.cinematics [this.activeCinematic].steps [this.currentCinematicStep].soundTrigger != -1 && this.DB.cinematics [this.activeCinematic].steps [this.currentCinematicStep].dialogString == string.Empty) {
 				this.soundPool.Play (this.DB.cinematics [this.activeCinematic].steps [this.currentCinematicStep].soundTrigger);
 			}
 			// A dialogue step shows text and skips every tile action and the step delay, so

@@ -351,12 +351,16 @@ public partial class MotherBrain : MonoBehaviour {
 				countedTeams[i] = false;
 			}
 		
-			// teams holds 1-based team numbers. Victory is declared when exactly one team still
-			// has a player or AI left; if none remains, neither flag is set.
+			// teams holds 1-based team numbers. The game ends when exactly one team still has a
+			// player or AI left: victory if a human player is on it, else defeat; if none
+			// remains, neither flag is set.
+			var humanStanding = false;
 			for(var i=0; players.Length > i; i++)
 			{
 				if(players[i] == PlayerStatus.player || players[i] == PlayerStatus.AI)
 				countedTeams[teams[i]-1] = true;
+				if(players[i] == PlayerStatus.player)
+				humanStanding = true;
 			}
 		
 			var teamsStandingCount = 0;
@@ -367,7 +371,12 @@ public partial class MotherBrain : MonoBehaviour {
 			}
 		
 			if(teamsStandingCount == 1)
-			victory = true;
+			{
+				if(humanStanding)
+				victory = true;
+				else
+				defeat = true;
+			}
 		}
 	}//checkForVictory
 	

@@ -354,8 +354,9 @@ public partial class MotherBrain : MonoBehaviour
 					{
 						// The road shape counts which sides pass validRoadConnection. The four-way
 						// and solo tests need all four neighbours present, so edge tiles skip them
-						// and fall to the T, corner or straight tests. T shapes come before
-						// corners because any T also satisfies a corner test.
+						// and fall to the T, corner or straight tests, or to the solo art when no
+						// side connects. T shapes come before corners because any T also satisfies
+						// a corner test.
 						if (tempTile.north && validRoadConnection (tempTile.north) &&
 							tempTile.west && validRoadConnection (tempTile.west) &&
 							tempTile.east && validRoadConnection (tempTile.east) &&
@@ -418,6 +419,8 @@ public partial class MotherBrain : MonoBehaviour
 							setTileArt ("Road_Butt_W");
 						else if (tempTile.west && validRoadConnection (tempTile.west))
 							setTileArt ("Road_Butt_E");
+						else
+							setTileArt ("Road_Solo");
 
 					}
 					else if (tempTile.terrain == TerrainType.water)

@@ -273,10 +273,10 @@ public partial class MotherBrain : MonoBehaviour
 			combatTutorial = true;
 			showBottomRight = false;
 			bool hamedoTriggered = false;
-			// Random.Range(0, 101) on ints yields 0..100, so a hamedoChance of 100 always triggers
-			// and 1 triggers about once in 101 rolls. When it triggers, the defender strikes first
+			// Random.Range(1, 101) on ints yields 1..100, so a hamedoChance of 100 always triggers
+			// and 1 triggers once in 100 rolls. When it triggers, the defender strikes first
 			// and attacker and defender swap roles for the rest of the exchange.
-			if (defender.hamedoChance > 0 && UnityEngine.Random.Range(0, 101) <= defender.hamedoChance && defender.canCounter && attacker.isCounterable && validTarget(defender, attacker))
+			if (defender.hamedoChance > 0 && UnityEngine.Random.Range(1, 101) <= defender.hamedoChance && defender.canCounter && attacker.isCounterable && validTarget(defender, attacker))
 			{
 				// The damage range is worked out for the swapped roles before the swap, because
 				// minPotential and maxPotential on the striking unit are what the roll below uses.

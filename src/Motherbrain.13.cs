@@ -181,9 +181,9 @@ public IEnumerator fight (Unit attacker,Unit defender,bool AItriggered) {
 		bool counterattacked = false;
 		// Hamedo check: when the roll passes, the defender strikes first. attacker and defender
 		// are swapped for the whole exchange and swapped back further down, so every use of
-		// "attacker" in between means whoever hits first. Random.Range(0,101) yields 0..100, so a
+		// "attacker" in between means whoever hits first. Random.Range(1,101) yields 1..100, so a
 		// hamedoChance of 100 always triggers.
-		if (defender.hamedoChance > 0 && Random.Range(0,101) <= defender.hamedoChance && defender.canCounter && attacker.isCounterable && validTarget(defender,attacker)) {
+		if (defender.hamedoChance > 0 && Random.Range(1,101) <= defender.hamedoChance && defender.canCounter && attacker.isCounterable && validTarget(defender,attacker)) {
 			defender.calculateDamage(attacker,false);
 			Unit noob = attacker;
 			attacker = defender;

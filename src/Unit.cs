@@ -1201,12 +1201,13 @@ public class Unit : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Returns the lowest shielding factor around whichUnit from units whose faction matches this
-	/// unit's faction, since lower means less damage taken. When called for a victim, that means
-	/// the attacker's allies next to the victim.
+	/// Returns the lowest shielding factor around whichUnit from units and buildings of
+	/// whichUnit's own faction, since lower means less damage taken. When called for a victim,
+	/// that means the victim's allies next to it.
 	/// </summary>
 	public virtual float checkShielding(Unit whichUnit){
 	
+		var faction = whichUnit.faction;
 		var temporaryModifier = 1.0f;
 		
 		//the logic used below is the "if(selection < currentBest) currentBest = selection" kind, because it makes bigger numbers worse, and more better
@@ -1365,7 +1366,7 @@ public class Unit : MonoBehaviour
 																break;
 									case BuffType.bonusDamageAura:	bonusDamageAura += DB.legends[whichLegend].perkList[i].effects[j].power;
 																break;
-									case BuffType.monsterArmor:	monsterArmor += DB.legends[whichLegend].perkList[i].effects[j].power;
+									case BuffType.monsterArmor:	monsterArmor -= DB.legends[whichLegend].perkList[i].effects[j].power;
 																break;
 									case BuffType.graveyardCaptureBonus:	graveyardCaptureBonus += DB.legends[whichLegend].perkList[i].effects[j].power;
 																break;

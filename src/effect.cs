@@ -63,6 +63,9 @@ public class Effect : MonoBehaviour
     public virtual IEnumerator disableAnimators()
     {
         yield return new WaitForSeconds(0.2f);
+        // An effect already playing keeps its animators running.
+        if (enabled)
+            yield break;
         for (int index = 0; index < animators.Length; index++)
         {
             animators[index].enabled = false;

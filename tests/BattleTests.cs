@@ -162,8 +162,8 @@ public class BattleTests
 	public void DamageFollowsTerrainDefenceHealthAndTheDaysModifier()
 	{
 		// A gunslinger of faction 1 on (5,5) with one of a night perk's 1.5; faction 2 on cover
-		// (2,3), rubble (8,4) and desert (6,5).
-		MotherBrain brain = Battle("5|5|0|1|100", "2|3|0|2|100", "8|4|0|2|100", "6|5|0|2|100");
+		// (2,3), rubble (8,4) and desert (6,5) with an ally on (6,6).
+		MotherBrain brain = Battle("5|5|0|1|100", "2|3|0|2|100", "8|4|0|2|100", "6|5|0|2|100", "6|6|0|2|100");
 		Unit shooter = board[5][5].unit;
 		shooter.nightDamageMod = 1.5f;
 		Func<int, int, string> range = (r, c) =>
@@ -180,6 +180,22 @@ public class BattleTests
 		Assert.Equal("36-48", range(2, 3));
 		shooter.health = 50;
 		Assert.Equal("22-30", range(6, 5));
+		// A shield guards its own side: the shooter's does not, the victim's ally's does.
+		shooter.neighborShielding = 0.5f;
+		Assert.Equal("22-30", range(6, 5));
+		board[6][6].unit.neighborShielding = 0.5f;
+		Assert.Equal("11-15", range(6, 5));
+
+		// A legend's monster armor perk cuts what a monster deals.
+		Unit monster = board[6][5].unit;
+		monster.isMonster = true;
+		monster.calculateDamage(shooter, false);
+		Assert.Equal(40, monster.maxPotential);
+		brain.legendPowers[0] = LegendPowerSetting.normal;
+		brain.DB.legends[0].perkList = new[] { new Perk { effects = new[] { new PerkEffect { effectAllUnits = true, buffType = BuffType.monsterArmor, power = 0.5f } } } };
+		shooter.applyPerks(0, true);
+		monster.calculateDamage(shooter, false);
+		Assert.Equal(20, monster.maxPotential);
 	}
 
 	[Fact]

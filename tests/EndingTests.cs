@@ -132,6 +132,17 @@ public class EndingTests
 	}
 
 	[Fact]
+	public void ACustomGameIsLostWhenTheHumansTeamFalls()
+	{
+		Boot();
+		MotherBrain brain = Custom();
+		Unit enemy = brain.masterUnitArray.First(u => u.faction == 2);
+		foreach (Unit unit in brain.masterUnitArray.Where(u => u.faction == 1).ToArray()) enemy.StartCoroutine(unit.die(enemy));
+		Do("wait 3");
+		Assert.Equal("Defeat", brain.victoryText[0].text);
+	}
+
+	[Fact]
 	public void SaveAndExitResumesTheBattleAsItWas()
 	{
 		Boot();

@@ -46,6 +46,13 @@ public class MenuStartTests
 		Assert.Equal(VictoryCondition.soloMission, DB.victoryCondition);
 		Assert.Equal(LegendEnum.Valentine, brain.legends[0]);
 		Assert.Equal(2, PlayerPrefs.GetInt("ChallengeLegend"));
+
+		// With Johnny the only legend, a swipe back from him keeps him.
+		Boot();
+		menu = Find<MenuBrain>("MENUBRAIN");
+		menu.DB.legends[1].level = menu.DB.legends[2].level = 0;
+		Do("tap Title", "tap Challenge", "tap SwipeRight", "wait 1");
+		Assert.Equal(LegendEnum.Johnny, menu.validLegendList[menu.selectedLegendSlot]);
 	}
 
 	[Fact]
