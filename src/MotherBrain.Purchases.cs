@@ -309,7 +309,7 @@ public partial class MotherBrain : MonoBehaviour {
 
 
 	/// <summary>
-	/// The shop runs as OpenPurchaseWindowGenerator (MotherBrain.14.cs): it claims a slot for each
+	/// The shop runs as OpenPurchaseWindowGenerator (MotherBrain.Generators.cs): it claims a slot for each
 	/// unit the building may make.
 	/// </summary>
 	public virtual IEnumerator openUnitPurchaseUI(Building whichBuilding){

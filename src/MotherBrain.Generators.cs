@@ -1086,7 +1086,7 @@ public partial class MotherBrain : MonoBehaviour
             }
 
             // The body of this victoryScreen copy is not in the sources: it yields nothing.
-            // victoryScreen (MotherBrain.11.cs) is the one that runs.
+            // victoryScreen (MotherBrain.Victory.cs) is the one that runs.
             public override bool MoveNext()
             {
                 return false;

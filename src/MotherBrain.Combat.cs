@@ -661,13 +661,13 @@ public partial class MotherBrain : MonoBehaviour
 
 	public virtual IEnumerator heal(Unit attacker, Unit defender, bool AItriggered)
 	{
-		// The heal runs as generator bv (MotherBrain.14.cs).
+		// The heal runs as generator bv (MotherBrain.Generators.cs).
 		return new bv(attacker, defender, AItriggered, this).GetEnumerator();
 	}
 
 	public virtual IEnumerator buff(Unit attacker, Unit defender, bool AItriggered)
 	{
-		// An ally is buffed with snake oil (MotherBrain.14.cs).
+		// An ally is buffed with snake oil (MotherBrain.Generators.cs).
 		return new SnakeOilGenerator(attacker, defender, AItriggered, this).GetEnumerator();
 	}
 
