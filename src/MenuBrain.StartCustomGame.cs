@@ -11,7 +11,7 @@ using Random = UnityEngine.Random;
 
 public partial class MenuBrain : MonoBehaviour
 {
-    internal sealed partial class StartCustomGameGenerator : GenericGenerator<WaitForSeconds>
+    internal sealed class StartCustomGameGenerator : GenericGenerator<WaitForSeconds>
     {
         internal MenuBrain self;
 
@@ -22,23 +22,22 @@ public partial class MenuBrain : MonoBehaviour
 
         public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator()
         {
-            return new bc(self);
+            return new Enumerator(self);
         }
 
-        internal sealed partial class bc : GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
+        internal sealed class Enumerator : GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
         {
-            // jb: the game is valid, jc: loop index, jd: teams counted, je: the menu.
-            internal bool jb;
+            internal bool validGame;
 
-            internal int jc;
+            internal int i;
 
-            internal int jd;
+            internal int teamCount;
 
-            internal MenuBrain je;
+            internal MenuBrain self;
 
-            public bc(MenuBrain self)
+            public Enumerator(MenuBrain self)
             {
-                this.je = self;
+                this.self = self;
             }
 
             /// <summary>
@@ -57,85 +56,85 @@ public partial class MenuBrain : MonoBehaviour
 					return false;
 				}
 
-				jb = true;
+				validGame = true;
 				// Clear every team flag first so teams from an earlier check are not counted
 				// again.
-				for (jc = 0; jc < je.countedTeams.Length; jc++)
+				for (i = 0; i < self.countedTeams.Length; i++)
 				{
-					je.countedTeams[jc] = false;
+					self.countedTeams[i] = false;
 				}
-				for (jc = 0; jc < 4; jc++)
+				for (i = 0; i < 4; i++)
 				{
-					if (jc < je.customPlayerCount)
+					if (i < self.customPlayerCount)
 					{
 						// Team numbers start at 1, so team 1 maps to index 0; only filled slots
 						// are counted.
-						je.countedTeams[je.customGameLegends[jc].team - 1] = true;
+						self.countedTeams[self.customGameLegends[i].team - 1] = true;
 					}
 				}
-				jd = 0;
-				for (jc = 0; jc < je.countedTeams.Length; jc++)
+				teamCount = 0;
+				for (i = 0; i < self.countedTeams.Length; i++)
 				{
-					if (je.countedTeams[jc])
+					if (self.countedTeams[i])
 					{
-						jd++;
+						teamCount++;
 					}
 				}
 				// A game with everyone on one team is invalid; zero counted teams still passes
 				// this check.
-				if (jd == 1)
+				if (teamCount == 1)
 				{
-					jb = false;
+					validGame = false;
 				}
 
-				if (jb)
+				if (validGame)
 				{
-					je.soundPool.Play(4);
-					je.startCustomGameButton.press();
+					self.soundPool.Play(4);
+					self.startCustomGameButton.press();
 					// The map list is chosen by player count, and selectedMap must be in range for
 					// that list.
-					if (je.customPlayerCount == 2)
+					if (self.customPlayerCount == 2)
 					{
-						je.DB.levelToLoad = je.twoPlayerMaps[je.selectedMap];
+						self.DB.levelToLoad = self.twoPlayerMaps[self.selectedMap];
 					}
-					else if (je.customPlayerCount == 3)
+					else if (self.customPlayerCount == 3)
 					{
-						je.DB.levelToLoad = je.threePlayerMaps[je.selectedMap];
+						self.DB.levelToLoad = self.threePlayerMaps[self.selectedMap];
 					}
-					else if (je.customPlayerCount == 4)
+					else if (self.customPlayerCount == 4)
 					{
-						je.DB.levelToLoad = je.fourPlayerMaps[je.selectedMap];
+						self.DB.levelToLoad = self.fourPlayerMaps[self.selectedMap];
 					}
-					je.DB.activeStoryChapter = -1;
-					je.DB.activeChallengeChapter = -1;
-					je.DB.victoryCondition = VictoryCondition.lastTeamStanding;
-					for (jc = 0; jc < 4; jc++)
+					self.DB.activeStoryChapter = -1;
+					self.DB.activeChallengeChapter = -1;
+					self.DB.victoryCondition = VictoryCondition.lastTeamStanding;
+					for (i = 0; i < 4; i++)
 					{
-						je.DB.activeLegends[jc] = je.customGameLegends[jc].myLegend;
+						self.DB.activeLegends[i] = self.customGameLegends[i].myLegend;
 						// Slots beyond the player count are marked empty, but their legend, team
 						// and settings are still copied.
-						if (jc < je.customPlayerCount)
+						if (i < self.customPlayerCount)
 						{
-							je.DB.activePlayers[jc] = je.customGameLegends[jc].playerStatus;
+							self.DB.activePlayers[i] = self.customGameLegends[i].playerStatus;
 						}
 						else
 						{
-							je.DB.activePlayers[jc] = PlayerStatus.empty;
+							self.DB.activePlayers[i] = PlayerStatus.empty;
 						}
-						je.DB.activeTeams[jc] = je.customGameLegends[jc].team;
-						je.DB.legendPowers[jc] = je.customGameLegends[jc].legendPowers;
-						je.DB.handicap[jc] = je.customGameLegends[jc].handicap;
+						self.DB.activeTeams[i] = self.customGameLegends[i].team;
+						self.DB.legendPowers[i] = self.customGameLegends[i].legendPowers;
+						self.DB.handicap[i] = self.customGameLegends[i].handicap;
 					}
-					je.wipe = true;
-					je.lockInput = true;
-					je.fadeMusic = true;
+					self.wipe = true;
+					self.lockInput = true;
+					self.fadeMusic = true;
 					// The fade and input lock get one second to play before the scene loads.
 					return Yield(2, new WaitForSeconds(1f));
 				}
 
 				// On failure the warning is shown and the routine ends without a scene load.
-				je.invalidGameWarning = 1f;
-				je.soundPool.Play(5);
+				self.invalidGameWarning = 1f;
+				self.soundPool.Play(5);
 				YieldDefault(1);
 				return false;
             }

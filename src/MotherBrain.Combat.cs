@@ -661,8 +661,8 @@ public partial class MotherBrain : MonoBehaviour
 
 	public virtual IEnumerator heal(Unit attacker, Unit defender, bool AItriggered)
 	{
-		// The heal runs as generator bv (MotherBrain.Generators.cs).
-		return new bv(attacker, defender, AItriggered, this).GetEnumerator();
+		// The heal runs as HealGenerator (MotherBrain.Generators.cs).
+		return new HealGenerator(attacker, defender, AItriggered, this).GetEnumerator();
 	}
 
 	public virtual IEnumerator buff(Unit attacker, Unit defender, bool AItriggered)

@@ -8,7 +8,7 @@ using UnityScript.Lang;
 
 public partial class MotherBrain : MonoBehaviour
 {
-    internal sealed partial class bv : GenericGenerator<WaitForSeconds>
+    internal sealed class HealGenerator : GenericGenerator<WaitForSeconds>
     {
         internal Unit attacker;
 
@@ -18,7 +18,7 @@ public partial class MotherBrain : MonoBehaviour
 
         internal MotherBrain brain;
 
-        public bv(Unit attacker, Unit defender, bool AItriggered, MotherBrain self_)
+        public HealGenerator(Unit attacker, Unit defender, bool AItriggered, MotherBrain self_)
         {
             this.attacker = attacker;
             this.defender = defender;
@@ -28,33 +28,31 @@ public partial class MotherBrain : MonoBehaviour
 
         public override IEnumerator<WaitForSeconds> GetEnumerator()
         {
-            return new bw(attacker, defender, aiTriggered, brain);
+            return new HealEnumerator(attacker, defender, aiTriggered, brain);
         }
 
-        internal sealed partial class bw : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+        internal sealed class HealEnumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
         {
-            // mr, ms: facing and animator loop indices; mt: the heal amount; mu: the healer; mv: the
-            // healed unit; mw: AI triggered; mx: the brain.
-            internal int mr;
+            internal int facingIndex;
 
-            internal int ms;
+            internal int animatorIndex;
 
-            internal int mt;
+            internal int healAmount;
 
-            internal Unit mu;
+            internal Unit attacker;
 
-            internal Unit mv;
+            internal Unit defender;
 
-            internal bool mw;
+            internal bool aiTriggered;
 
-            internal MotherBrain mx;
+            internal MotherBrain brain;
 
-            public bw(Unit attacker, Unit defender, bool AItriggered, MotherBrain self_)
+            public HealEnumerator(Unit attacker, Unit defender, bool AItriggered, MotherBrain self_)
             {
-                mu = attacker;
-                mv = defender;
-                mw = AItriggered;
-                mx = self_;
+                this.attacker = attacker;
+                this.defender = defender;
+                aiTriggered = AItriggered;
+                brain = self_;
             }
 
             /// <summary>
@@ -68,167 +66,166 @@ public partial class MotherBrain : MonoBehaviour
                 {
                     default:
                         {
-                            mx.showBottomRight = false;
-                            mx.hitEffectPosition = mv.myTransform.position + new Vector3(0f, 3.2f, 0f);
-                            if (mw)
+                            brain.showBottomRight = false;
+                            brain.hitEffectPosition = defender.myTransform.position + new Vector3(0f, 3.2f, 0f);
+                            if (aiTriggered)
                             {
-                                mx.cameraCenter(mu.myTransform.position);
-                                mu.calculateHealing(mv);
+                                brain.cameraCenter(attacker.myTransform.position);
+                                attacker.calculateHealing(defender);
                             }
                             // combatInProgress stays set from here until state 4. Undo is disabled
                             // for good, because the heal changes health and cannot be stepped
                             // back.
-                            mx.combatInProgress = true;
-                            mx.undoAvailable = false;
-                            mx.clearSteps();
-                            mx.assistTextEffect.Stop();
-                            Transform val = mx.damagePreviewWindow;
+                            brain.combatInProgress = true;
+                            brain.undoAvailable = false;
+                            brain.clearSteps();
+                            brain.assistTextEffect.Stop();
                             // Parks the damage preview off-screen instead of disabling it.
-                            val.position = new Vector3(-10f, 0f, -10f);
-                            mu.popUp();
-                            for (mr = 0; mr < Extensions.get_length((Array)mu.facings); mr++)
+                            brain.damagePreviewWindow.position = new Vector3(-10f, 0f, -10f);
+                            attacker.popUp();
+                            for (facingIndex = 0; facingIndex < Extensions.get_length(attacker.facings); facingIndex++)
                             {
-                                for (ms = 0; ms < Extensions.get_length((Array)mu.facings[mr].animator); ms++)
+                                for (animatorIndex = 0; animatorIndex < Extensions.get_length(attacker.facings[facingIndex].animator); animatorIndex++)
                                 {
                                     // The assist animations play at double speed until state 4
                                     // resets them to 1. Any early exit between these states leaves
                                     // the unit animating fast.
-                                    mu.facings[mr].animator[ms].speed = 2f;
+                                    attacker.facings[facingIndex].animator[animatorIndex].speed = 2f;
                                 }
                             }
                             // The facing comes from the angle between the target direction and
                             // world +Z. Up to 45 degrees faces north, and up to 135 degrees faces
                             // east or west depending on the sign of x. Anything else faces south.
                             // A target directly north at exactly 45 degrees counts as north.
-                            if (Vector3.Angle(mv.myTransform.position - mu.myTransform.position, new Vector3(0f, 0f, 1f)) <= 45f)
+                            if (Vector3.Angle(defender.myTransform.position - attacker.myTransform.position, new Vector3(0f, 0f, 1f)) <= 45f)
                             {
-                                mu.jiggle("assistN");
-                                mu.facingDirection = FacingDirection.north;
+                                attacker.jiggle("assistN");
+                                attacker.facingDirection = FacingDirection.north;
                             }
-                            else if (Vector3.Angle(mv.myTransform.position - mu.myTransform.position, new Vector3(0f, 0f, 1f)) <= 135f && mv.myTransform.position.x > mu.myTransform.position.x)
+                            else if (Vector3.Angle(defender.myTransform.position - attacker.myTransform.position, new Vector3(0f, 0f, 1f)) <= 135f && defender.myTransform.position.x > attacker.myTransform.position.x)
                             {
-                                mu.jiggle("assistE");
-                                mu.facingDirection = FacingDirection.east;
+                                attacker.jiggle("assistE");
+                                attacker.facingDirection = FacingDirection.east;
                             }
-                            else if (Vector3.Angle(mv.myTransform.position - mu.myTransform.position, new Vector3(0f, 0f, 1f)) <= 135f && mv.myTransform.position.x < mu.myTransform.position.x)
+                            else if (Vector3.Angle(defender.myTransform.position - attacker.myTransform.position, new Vector3(0f, 0f, 1f)) <= 135f && defender.myTransform.position.x < attacker.myTransform.position.x)
                             {
-                                mu.jiggle("assistW");
-                                mu.facingDirection = FacingDirection.west;
+                                attacker.jiggle("assistW");
+                                attacker.facingDirection = FacingDirection.west;
                             }
                             else
                             {
-                                mu.jiggle("assistS");
-                                mu.facingDirection = FacingDirection.south;
+                                attacker.jiggle("assistS");
+                                attacker.facingDirection = FacingDirection.south;
                             }
-                            mu.updateFacingArt();
+                            attacker.updateFacingArt();
                             return Yield(2, new WaitForSeconds(0.2f));
                         }
                     case 2:
                         {
-                            if (mv.isMechanical)
+                            if (defender.isMechanical)
                             {
-                                mx.soundPool.Play(37);
+                                brain.soundPool.Play(37);
                             }
                             else
                             {
-                                mx.soundPool.Play(9);
+                                brain.soundPool.Play(9);
                             }
-                            mx.globalEffects[12].Play(mv.myTransform.position);
+                            brain.globalEffects[12].Play(defender.myTransform.position);
                             return Yield(3, new WaitForSeconds(0.1f));
                         }
                     case 3:
                         {
-                            mv.jiggle("pulse");
+                            defender.jiggle("pulse");
                             // Random.Range with ints excludes the upper bound, hence the +1. For
                             // example, minPotential 20 and maxPotential 30 rolls 20 through 30
                             // inclusive.
-                            mt = UnityEngine.Random.Range(mu.minPotential, mu.maxPotential + 1);
+                            healAmount = UnityEngine.Random.Range(attacker.minPotential, attacker.maxPotential + 1);
                             // The instant heal replaces the rolled amount with exactly what is
                             // needed to reach 100. For example, at health 35 the heal becomes 65.
                             // The chance is a percent: a roll of 1 to 100 at or under
                             // instantHealChance triggers it, so 0 never triggers and 100 always
                             // does.
-                            if (mu.instantHealChance > 0 && UnityEngine.Random.Range(1, 101) <= mu.instantHealChance)
+                            if (attacker.instantHealChance > 0 && UnityEngine.Random.Range(1, 101) <= attacker.instantHealChance)
                             {
-                                mt = 100 - mv.health;
+                                healAmount = 100 - defender.health;
                             }
                             // No cap is applied here, so a rolled heal can carry health past 100
                             // unless the setter or updateHealthBar limits it.
-                            mv.health = mv.health + mt;
-                            mv.updateHealthBar();
-                            if (mu.snakeOilOnHeal)
+                            defender.health = defender.health + healAmount;
+                            defender.updateHealthBar();
+                            if (attacker.snakeOilOnHeal)
                             {
                                 // Bonus movement is added only when the target is not already
                                 // oiled, so re-oiling an oiled unit refreshes turns and power
                                 // without stacking movement a second time.
-                                if (mv.snakeOilTurns == 0 && mv.bonusMovementWhileOiled > 0)
+                                if (defender.snakeOilTurns == 0 && defender.bonusMovementWhileOiled > 0)
                                 {
-                                    mv.movementRange = mv.movementRange + mv.bonusMovementWhileOiled;
+                                    defender.movementRange = defender.movementRange + defender.bonusMovementWhileOiled;
                                 }
-                                mv.snakeOilTurns = mu.snakeOilBaseTurns;
-                                mv.snakeOilPower = mu.snakeOilBasePower;
+                                defender.snakeOilTurns = attacker.snakeOilBaseTurns;
+                                defender.snakeOilPower = attacker.snakeOilBasePower;
                             }
-                            if (mu.bonusSelfHeal > 0)
+                            if (attacker.bonusSelfHeal > 0)
                             {
                                 // The self heal is a fraction of the amount given, truncated
                                 // toward zero. For example, a heal of 25 with bonusSelfHeal 0.5
                                 // gives the healer 12.
-                                mu.health = (int)(mu.health + mt * mu.bonusSelfHeal);
-                                mu.updateHealthBar();
+                                attacker.health = (int)(attacker.health + healAmount * attacker.bonusSelfHeal);
+                                attacker.updateHealthBar();
                             }
                             // Both text layers get the same number, since the healing popup draws
                             // two copies of it.
-                            mx.healingNumbersText[0].text = mt.ToString();
-                            mx.healingNumbersText[1].text = mt.ToString();
-                            mx.healingNumbers.Play(mv.myTransform.position);
+                            brain.healingNumbersText[0].text = healAmount.ToString();
+                            brain.healingNumbersText[1].text = healAmount.ToString();
+                            brain.healingNumbers.Play(defender.myTransform.position);
                             return Yield(4, new WaitForSeconds(0.5f));
                         }
                     case 4:
                         {
-                            mu.popDown();
-                            for (mr = 0; mr < Extensions.get_length((Array)mu.facings); mr++)
+                            attacker.popDown();
+                            for (facingIndex = 0; facingIndex < Extensions.get_length(attacker.facings); facingIndex++)
                             {
-                                for (ms = 0; ms < Extensions.get_length((Array)mu.facings[mr].animator); ms++)
+                                for (animatorIndex = 0; animatorIndex < Extensions.get_length(attacker.facings[facingIndex].animator); animatorIndex++)
                                 {
-                                    mu.facings[mr].animator[ms].speed = 1f;
+                                    attacker.facings[facingIndex].animator[animatorIndex].speed = 1f;
                                 }
                             }
-                            mx.combatInProgress = false;
+                            brain.combatInProgress = false;
                             // The null checks come after the animator loops have already
-                            // dereferenced mu, so they only guard against the unit being destroyed
+                            // dereferenced attacker, so they only guard against the unit being destroyed
                             // across the waits.
-                            if (mu != null)
+                            if (attacker != null)
                             {
-                                mu.facingDirection = mu.restingFacing;
-                                mu.updateFacingArt();
+                                attacker.facingDirection = attacker.restingFacing;
+                                attacker.updateFacingArt();
                                 // A valentine unit that still holds bonus turns keeps its turn,
                                 // but it loses the ability to heal again. Its bonus turns are
                                 // spent here instead of the turn being marked done.
-                                if (mu.valentine && mu.bonusTurns > 0)
+                                if (attacker.valentine && attacker.bonusTurns > 0)
                                 {
-                                    mu.canAssistHumans = false;
-                                    mu.healer = false;
-                                    mu.bonusTurns = 0;
+                                    attacker.canAssistHumans = false;
+                                    attacker.healer = false;
+                                    attacker.bonusTurns = 0;
                                 }
                                 else
                                 {
-                                    mu.turnDone = true;
-                                    mx.StartCoroutine(mu.freeze(0f));
+                                    attacker.turnDone = true;
+                                    brain.StartCoroutine(attacker.freeze(0f));
                                 }
                             }
-                            if (mv != null)
+                            if (defender != null)
                             {
-                                mv.facingDirection = mv.restingFacing;
-                                mv.updateFacingArt();
+                                defender.facingDirection = defender.restingFacing;
+                                defender.updateFacingArt();
                             }
-                            if (mw)
+                            if (aiTriggered)
                             {
-                                mx.selectedUnit = null;
+                                brain.selectedUnit = null;
                                 // Raises the pause before the AI picks its next unit to at least
                                 // 0.35 seconds, and never shortens a longer delay already set.
-                                if (!(mx.nextUnitDelay >= 0.35f))
+                                if (!(brain.nextUnitDelay >= 0.35f))
                                 {
-                                    mx.nextUnitDelay = 0.35f;
+                                    brain.nextUnitDelay = 0.35f;
                                 }
                             }
                             else
@@ -236,7 +233,7 @@ public partial class MotherBrain : MonoBehaviour
                                 // Only a player-driven assist refreshes the count of units still
                                 // able to act. For AI-driven assists, the deselect above is used
                                 // instead.
-                                mx.updateAvailableUnitCount();
+                                brain.updateAvailableUnitCount();
                             }
                             YieldDefault(1);
                             return false;
@@ -318,12 +315,11 @@ public partial class MotherBrain : MonoBehaviour
                             brain.undoAvailable = false;
                             brain.clearSteps();
                             brain.assistTextEffect.Stop();
-                            Transform previewWindow = brain.damagePreviewWindow;
-                            previewWindow.position = new Vector3(-10f, 0f, -10f);
+                            brain.damagePreviewWindow.position = new Vector3(-10f, 0f, -10f);
                             attacker.popUp();
-                            for (facingIndex = 0; facingIndex < Extensions.get_length((Array)attacker.facings); facingIndex++)
+                            for (facingIndex = 0; facingIndex < Extensions.get_length(attacker.facings); facingIndex++)
                             {
-                                for (animatorIndex = 0; animatorIndex < Extensions.get_length((Array)attacker.facings[facingIndex].animator); animatorIndex++)
+                                for (animatorIndex = 0; animatorIndex < Extensions.get_length(attacker.facings[facingIndex].animator); animatorIndex++)
                                 {
                                     attacker.facings[facingIndex].animator[animatorIndex].speed = 2f;
                                 }
@@ -379,9 +375,9 @@ public partial class MotherBrain : MonoBehaviour
                     case 4:
                         {
                             attacker.popDown();
-                            for (facingIndex = 0; facingIndex < Extensions.get_length((Array)attacker.facings); facingIndex++)
+                            for (facingIndex = 0; facingIndex < Extensions.get_length(attacker.facings); facingIndex++)
                             {
-                                for (animatorIndex = 0; animatorIndex < Extensions.get_length((Array)attacker.facings[facingIndex].animator); animatorIndex++)
+                                for (animatorIndex = 0; animatorIndex < Extensions.get_length(attacker.facings[facingIndex].animator); animatorIndex++)
                                 {
                                     attacker.facings[facingIndex].animator[animatorIndex].speed = 1f;
                                 }
@@ -594,23 +590,13 @@ public partial class MotherBrain : MonoBehaviour
 
             internal LegendEnum legend;
 
-            internal float narrowRowZ;
-
             internal Vector3 narrowRowZPosition;
-
-            internal float narrowRowX;
 
             internal Vector3 narrowRowXPosition;
 
-            internal float wideFirstRowZ;
-
             internal Vector3 wideFirstRowZPosition;
 
-            internal float wideFirstRowX;
-
             internal Vector3 wideFirstRowXPosition;
-
-            internal float secondRowX;
 
             internal Vector3 secondRowXPosition;
 
@@ -640,10 +626,10 @@ public partial class MotherBrain : MonoBehaviour
                     case 2:
                         brain.showCancelButton = true;
                         brain.unitPurchaseAnchor.localScale = new Vector3(0.8f, 0.8f, 0.8f);
-                        for (unitIndex = 0; unitIndex < Extensions.get_length((Array)building.buildableUnits); unitIndex++)
+                        for (unitIndex = 0; unitIndex < Extensions.get_length(building.buildableUnits); unitIndex++)
                         {
                             allowed = false;
-                            for (index = 0; index < Extensions.get_length((Array)brain.unitPermissions); index++)
+                            for (index = 0; index < Extensions.get_length(brain.unitPermissions); index++)
                             {
                                 // The inner loop does not break, so any matching permission entry
                                 // that allows the faction is enough. A unit with no permission
@@ -656,11 +642,11 @@ public partial class MotherBrain : MonoBehaviour
                             if (allowed)
                             {
                                 prefabIndex = (int)building.buildableUnits[unitIndex];
-                                // Buildable value 30 is the faction legend placeholder. It
+                                // A buildable LEGEND is the faction legend placeholder. It
                                 // resolves to that faction's own legend prefab, is shown only at
                                 // the building type that prefab builds at, and is hidden once the
                                 // faction already has a legend unit on the map.
-                                if (prefabIndex == 30)
+                                if (prefabIndex == (int)UnitType.LEGEND)
                                 {
                                     legend = brain.legends[brain.activeFaction - 1];
                                     prefabIndex = brain.DB.legends[(int)legend].unitPrefab;
@@ -668,7 +654,7 @@ public partial class MotherBrain : MonoBehaviour
                                     {
                                         allowed = false;
                                     }
-                                    for (index = 0; index < Extensions.get_length((Array)brain.masterUnitArray); index++)
+                                    for (index = 0; index < Extensions.get_length(brain.masterUnitArray); index++)
                                     {
                                         if (brain.masterUnitArray[index] != null && brain.masterUnitArray[index].faction == brain.activeFaction && brain.masterUnitArray[index].legend)
                                         {
@@ -688,41 +674,35 @@ public partial class MotherBrain : MonoBehaviour
                         }
                         if (slotCount <= 6)
                         {
-                            narrowRowZ = 0.69f;
                             narrowRowZPosition = brain.firstRow.localPosition;
-                            narrowRowZPosition.z = narrowRowZ;
+                            narrowRowZPosition.z = 0.69f;
                             brain.firstRow.localPosition = narrowRowZPosition;
                             // Centres one row of up to six slots 1.5 units apart. For example, 4
                             // slots start at x = -2.25, and 1 slot sits at 0. With 0 slots the row
                             // shifts to +0.75.
-                            narrowRowX = 0 - (slotCount - 1) * 0.75f;
                             narrowRowXPosition = brain.firstRow.localPosition;
-                            narrowRowXPosition.x = narrowRowX;
+                            narrowRowXPosition.x = 0 - (slotCount - 1) * 0.75f;
                             brain.firstRow.localPosition = narrowRowXPosition;
                         }
                         else
                         {
-                            wideFirstRowZ = 1.274999f;
                             wideFirstRowZPosition = brain.firstRow.localPosition;
-                            wideFirstRowZPosition.z = wideFirstRowZ;
+                            wideFirstRowZPosition.z = 1.274999f;
                             brain.firstRow.localPosition = wideFirstRowZPosition;
-                            wideFirstRowX = -3.75f;
                             wideFirstRowXPosition = brain.firstRow.localPosition;
-                            wideFirstRowXPosition.x = wideFirstRowX;
+                            wideFirstRowXPosition.x = -3.75f;
                             brain.firstRow.localPosition = wideFirstRowXPosition;
                             // The first row is full at seven slots here from -3.75, and the second
                             // row is centred the same way. For example, 9 slots put the overflow
                             // row at x = -1.5.
-                            secondRowX = 0 - (slotCount - 7) * 0.75f;
                             secondRowXPosition = brain.secondRow.localPosition;
-                            secondRowXPosition.x = secondRowX;
+                            secondRowXPosition.x = 0 - (slotCount - 7) * 0.75f;
                             brain.secondRow.localPosition = secondRowXPosition;
                         }
-                        Transform anchor = brain.unitPurchaseAnchor;
                         // The anchor is collapsed to zero scale right before showing, which leaves
                         // the window to grow into view. It was set to 0.8 only while slots were
                         // being claimed.
-                        anchor.localScale = new Vector3(0f, 0f, 0f);
+                        brain.unitPurchaseAnchor.localScale = new Vector3(0f, 0f, 0f);
                         brain.showUnitPurchaseWindow = true;
                         YieldDefault(1);
                         return false;
@@ -778,8 +758,7 @@ public partial class MotherBrain : MonoBehaviour
                         // from a closed window.
                         if (brain.unitPurchaseAnchor.localScale.x > 0)
                         {
-                            Transform val = brain.unitPurchaseAnchor;
-                            val.localScale = new Vector3(0.0001f, 0.0001f, 0.0001f);
+                            brain.unitPurchaseAnchor.localScale = new Vector3(0.0001f, 0.0001f, 0.0001f);
                         }
                         // Purchase mode stays on until the closing wait ends, so taps during the
                         // close animation are still treated as in the recruit window.
@@ -983,25 +962,25 @@ public partial class MotherBrain : MonoBehaviour
     }
 
     [Serializable]
-    internal sealed partial class co : GenericGenerator<WaitForSeconds>
+    internal sealed class VictoryScreenGenerator : GenericGenerator<WaitForSeconds>
     {
-        internal bool ou;
+        internal bool win;
 
-        internal MotherBrain ov;
+        internal MotherBrain brain;
 
-        public co(bool win, MotherBrain self_)
+        public VictoryScreenGenerator(bool win, MotherBrain self_)
         {
-            ou = win;
-            ov = self_;
+            this.win = win;
+            brain = self_;
         }
 
         public override IEnumerator<WaitForSeconds> GetEnumerator()
         {
-            return new cp(ou, ov);
+            return new VictoryScreenEnumerator(win, brain);
         }
 
         [Serializable]
-        internal sealed partial class cp : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+        internal sealed class VictoryScreenEnumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
         {
             internal int ow;
 
@@ -1075,14 +1054,14 @@ public partial class MotherBrain : MonoBehaviour
 
             internal Vector3 qf;
 
-            internal bool qg;
+            internal bool win;
 
-            internal MotherBrain qh;
+            internal MotherBrain brain;
 
-            public cp(bool win, MotherBrain self_)
+            public VictoryScreenEnumerator(bool win, MotherBrain self_)
             {
-                qg = win;
-                qh = self_;
+                this.win = win;
+                brain = self_;
             }
 
             // The body of this victoryScreen copy is not in the sources: it yields nothing.
