@@ -17,12 +17,9 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
     {
         // The boost button is always parked off screen first and IAPbuttonState reset; only the
         // level-up branch below brings it back.
-        int boostY = -50;
         UnityEngine.Vector3 boostPosition = boostButton.localPosition;
-        float assignedBoostY;
-        boostPosition.y = assignedBoostY = boostY;
-        UnityEngine.Vector3 newBoostPosition;
-        boostButton.localPosition = newBoostPosition = boostPosition;
+        boostPosition.y = -50;
+        boostButton.localPosition = boostPosition;
         IAPbuttonState = 0;
         lockInput = true;
         soundPool.Play(2);
@@ -39,12 +36,9 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
             // A zero scale hides the legend menu without deactivating it, and the z of -15 moves
             // it off the layer used by the map.
             legendSelectMenuScaleRoot.localScale = new UnityEngine.Vector3(0, 0, 0);
-            int legendRootZ = -15;
             UnityEngine.Vector3 legendRootPosition = legendSelectMenuScaleRoot.localPosition;
-            float assignedLegendRootZ;
-            legendRootPosition.z = assignedLegendRootZ = legendRootZ;
-            UnityEngine.Vector3 newLegendRootPosition;
-            legendSelectMenuScaleRoot.localPosition = newLegendRootPosition = legendRootPosition;
+            legendRootPosition.z = -15;
+            legendSelectMenuScaleRoot.localPosition = legendRootPosition;
             // selectedLegendSlot indexes validLegendList, not DB.legends; the list entry is the
             // legend value itself, which is cast to int below to index DB.legends and miniHeroes.
             DB.soloLegend = ( validLegendList )[selectedLegendSlot];
@@ -54,24 +48,15 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
             UnityEngine.PlayerPrefs.SetInt("StoryLegend", DB.lastStoryLegendSelected);
             UnityEngine.PlayerPrefs.Save();
             showMissionSelect = true;
-            float missionTextY = 2.96f;
             UnityEngine.Vector3 missionTextPosition = selectMissionText.localPosition;
-            float assignedMissionTextY;
-            missionTextPosition.y = assignedMissionTextY = missionTextY;
-            UnityEngine.Vector3 newMissionTextPosition;
-            selectMissionText.localPosition = newMissionTextPosition = missionTextPosition;
-            int descriptionX = 0;
+            missionTextPosition.y = 2.96f;
+            selectMissionText.localPosition = missionTextPosition;
             UnityEngine.Vector3 descriptionPosition = mapDescriptionWindow.localPosition;
-            float assignedDescriptionX;
-            descriptionPosition.x = assignedDescriptionX = descriptionX;
-            UnityEngine.Vector3 newDescriptionPosition;
-            mapDescriptionWindow.localPosition = newDescriptionPosition = descriptionPosition;
-            int mapRootZ = 0;
+            descriptionPosition.x = 0;
+            mapDescriptionWindow.localPosition = descriptionPosition;
             UnityEngine.Vector3 mapRootPosition = mapSelectMenuScaleRoot.localPosition;
-            float assignedMapRootZ;
-            mapRootPosition.z = assignedMapRootZ = mapRootZ;
-            UnityEngine.Vector3 newMapRootPosition;
-            mapSelectMenuScaleRoot.localPosition = newMapRootPosition = mapRootPosition;
+            mapRootPosition.z = 0;
+            mapSelectMenuScaleRoot.localPosition = mapRootPosition;
             // The map is built after the mission text and description window are placed, because
             // buildStoryModeMap selects a node and prints its description into that window.
             buildStoryModeMap(( (int)( validLegendList )[selectedLegendSlot] ));
@@ -81,37 +66,25 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
             if (challengeMode)
             {
                 legendSelectMenuScaleRoot.localScale = new UnityEngine.Vector3(0, 0, 0);
-                int legendRootZ = -15;
                 UnityEngine.Vector3 legendRootPosition = legendSelectMenuScaleRoot.localPosition;
-                float assignedLegendRootZ;
-                legendRootPosition.z = assignedLegendRootZ = legendRootZ;
-                UnityEngine.Vector3 newLegendRootPosition;
-                legendSelectMenuScaleRoot.localPosition = newLegendRootPosition = legendRootPosition;
+                legendRootPosition.z = -15;
+                legendSelectMenuScaleRoot.localPosition = legendRootPosition;
                 DB.soloLegend = ( validLegendList )[selectedLegendSlot];
                 DB.lastChallengeLegendSelected = selectedLegendSlot;
                 UnityEngine.PlayerPrefs.SetInt("ChallengeLegend", DB.lastChallengeLegendSelected);
                 UnityEngine.PlayerPrefs.Save();
                 showMissionSelect = true;
-                float missionTextY = 2.96f;
                 UnityEngine.Vector3 missionTextPosition = selectMissionText.localPosition;
-                float assignedMissionTextY;
-                missionTextPosition.y = assignedMissionTextY = missionTextY;
-                UnityEngine.Vector3 newMissionTextPosition;
-                selectMissionText.localPosition = newMissionTextPosition = missionTextPosition;
+                missionTextPosition.y = 2.96f;
+                selectMissionText.localPosition = missionTextPosition;
                 // Challenge mode offsets the description window to x = 50, while story and
                 // level-up mode use x = 0.
-                int descriptionX = 50;
                 UnityEngine.Vector3 descriptionPosition = mapDescriptionWindow.localPosition;
-                float assignedDescriptionX;
-                descriptionPosition.x = assignedDescriptionX = descriptionX;
-                UnityEngine.Vector3 newDescriptionPosition;
-                mapDescriptionWindow.localPosition = newDescriptionPosition = descriptionPosition;
-                int mapRootZ = 0;
+                descriptionPosition.x = 50;
+                mapDescriptionWindow.localPosition = descriptionPosition;
                 UnityEngine.Vector3 mapRootPosition = mapSelectMenuScaleRoot.localPosition;
-                float assignedMapRootZ;
-                mapRootPosition.z = assignedMapRootZ = mapRootZ;
-                UnityEngine.Vector3 newMapRootPosition;
-                mapSelectMenuScaleRoot.localPosition = newMapRootPosition = mapRootPosition;
+                mapRootPosition.z = 0;
+                mapSelectMenuScaleRoot.localPosition = mapRootPosition;
                 // Challenge mode also goes through buildStoryModeMap, which branches on
                 // challengeMode itself to read challengeMissions.
                 buildStoryModeMap(( (int)( validLegendList )[selectedLegendSlot] ));
@@ -120,34 +93,22 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
             {
                 if (legendMode)
                 {
-                    int descriptionX = 0;
                     UnityEngine.Vector3 descriptionPosition = mapDescriptionWindow.localPosition;
-                    float assignedDescriptionX;
-                    descriptionPosition.x = assignedDescriptionX = descriptionX;
-                    UnityEngine.Vector3 newDescriptionPosition;
-                    mapDescriptionWindow.localPosition = newDescriptionPosition = descriptionPosition;
+                    descriptionPosition.x = 0;
+                    mapDescriptionWindow.localPosition = descriptionPosition;
                     legendSelectMenuScaleRoot.localScale = new UnityEngine.Vector3(0, 0, 0);
-                    int legendRootZ = -15;
                     UnityEngine.Vector3 legendRootPosition = legendSelectMenuScaleRoot.localPosition;
-                    float assignedLegendRootZ;
-                    legendRootPosition.z = assignedLegendRootZ = legendRootZ;
-                    UnityEngine.Vector3 newLegendRootPosition;
-                    legendSelectMenuScaleRoot.localPosition = newLegendRootPosition = legendRootPosition;
+                    legendRootPosition.z = -15;
+                    legendSelectMenuScaleRoot.localPosition = legendRootPosition;
                     // In level-up mode the "select mission" text is moved to y = 10 instead of
                     // 2.96.
-                    float missionTextY = 10f;
                     UnityEngine.Vector3 missionTextPosition = selectMissionText.localPosition;
-                    float assignedMissionTextY;
-                    missionTextPosition.y = assignedMissionTextY = missionTextY;
-                    UnityEngine.Vector3 newMissionTextPosition;
-                    selectMissionText.localPosition = newMissionTextPosition = missionTextPosition;
+                    missionTextPosition.y = 10f;
+                    selectMissionText.localPosition = missionTextPosition;
                     showMissionSelect = true;
-                    int mapRootZ = 0;
                     UnityEngine.Vector3 mapRootPosition = mapSelectMenuScaleRoot.localPosition;
-                    float assignedMapRootZ;
-                    mapRootPosition.z = assignedMapRootZ = mapRootZ;
-                    UnityEngine.Vector3 newMapRootPosition;
-                    mapSelectMenuScaleRoot.localPosition = newMapRootPosition = mapRootPosition;
+                    mapRootPosition.z = 0;
+                    mapSelectMenuScaleRoot.localPosition = mapRootPosition;
                     buildStoryModeMap(( (int)( validLegendList )[selectedLegendSlot] ));
 
                     // The boost offer appears only while the hero is below DB.maxLevel; at max
@@ -155,12 +116,9 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
                     if (( DB.legends )[( (int)( validLegendList )[selectedLegendSlot] )].level < DB.maxLevel)
                     {
                         IAPbuttonState = 1;
-                        float shownBoostY = 2.91f;
                         UnityEngine.Vector3 shownBoostPosition = boostButton.localPosition;
-                        float assignedShownBoostY;
-                        shownBoostPosition.y = assignedShownBoostY = shownBoostY;
-                        UnityEngine.Vector3 newShownBoostPosition;
-                        boostButton.localPosition = newShownBoostPosition = shownBoostPosition;
+                        shownBoostPosition.y = 2.91f;
+                        boostButton.localPosition = shownBoostPosition;
                         // The button's GameObject name carries the product ID, so whatever handles
                         // the tap reads the product from the name.
                         boostButton.name = ( DB.legends )[( (int)( validLegendList )[selectedLegendSlot] )].productID;
@@ -211,12 +169,6 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
         missionMapGroup.name = "group";
         UnityEngine.Transform markerTrans;
         MapNode markerNode;
-        float tempFloat;
-        UnityEngine.Vector3 tempVector3;
-        float tempFloat2;
-        UnityEngine.Vector3 tempVector32;
-        float tempFloat3;
-        UnityEngine.Vector3 tempVector33;
         if (storyMode)
         {
             // totalMapNodes is set to the story mission count here; in level-up mode it is left
@@ -272,12 +224,9 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
                     selectMapNode(markerNode, false);
                     ( miniHeroes )[( (int)( validLegendList )[selectedLegendSlot] )].myTransform.parent = missionMapGroup;
                     ( miniHeroes )[( (int)( validLegendList )[selectedLegendSlot] )].myTransform.position = markerTrans.position;
-                    tempFloat = mapTargetPosition.x;
-                    tempVector3 = missionMapRoot.localPosition;
-                    float assignedMapX;
-                    tempVector3.x = assignedMapX = tempFloat;
-                    UnityEngine.Vector3 newMapPosition;
-                    missionMapRoot.localPosition = newMapPosition = tempVector3;
+                    UnityEngine.Vector3 mapPosition = missionMapRoot.localPosition;
+                    mapPosition.x = mapTargetPosition.x;
+                    missionMapRoot.localPosition = mapPosition;
                 }
 
             }
@@ -327,12 +276,9 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
                         selectMapNode(markerNode, false);
                         ( miniHeroes )[( (int)( validLegendList )[selectedLegendSlot] )].myTransform.parent = missionMapGroup;
                         ( miniHeroes )[( (int)( validLegendList )[selectedLegendSlot] )].myTransform.position = markerTrans.position;
-                        tempFloat2 = mapTargetPosition.x;
-                        tempVector32 = missionMapRoot.localPosition;
-                        float assignedMapX;
-                        tempVector32.x = assignedMapX = tempFloat2;
-                        UnityEngine.Vector3 newMapPosition;
-                        missionMapRoot.localPosition = newMapPosition = tempVector32;
+                        UnityEngine.Vector3 mapPosition = missionMapRoot.localPosition;
+                        mapPosition.x = mapTargetPosition.x;
+                        missionMapRoot.localPosition = mapPosition;
                     }
 
                 }
@@ -387,12 +333,9 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
                         if (t == ( ( DB.legends )[whichLegend].level - 1 ))
                         {
                             selectMapNode(markerNode, false);
-                            tempFloat3 = mapTargetPosition.x;
-                            tempVector33 = missionMapRoot.localPosition;
-                            float assignedMapX;
-                            tempVector33.x = assignedMapX = tempFloat3;
-                            UnityEngine.Vector3 newMapPosition;
-                            missionMapRoot.localPosition = newMapPosition = tempVector33;
+                            UnityEngine.Vector3 mapPosition = missionMapRoot.localPosition;
+                            mapPosition.x = mapTargetPosition.x;
+                            missionMapRoot.localPosition = mapPosition;
                         }
 
                     }
@@ -426,10 +369,6 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
             UnityEngine.MonoBehaviour.print("fail");
         }
 
-        int tempInt;
-        UnityEngine.Vector3 tempVector3;
-        float tempFloat;
-        UnityEngine.Vector3 tempVector32;
         if (selectedMapNode != whichMapNode || ( selectedMapNode == whichMapNode && triggeredByTap != true ))
         {
             // The mini hero walks only between two different unlocked nodes, and never in level-up
@@ -515,12 +454,9 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
                 if (triggeredByTap && whichMapNode.locked != true && legendMode != true)
                 {
                     soundPool.Play(2);
-                    tempInt = 20;
-                    tempVector3 = mapCancelButtonRoot.localPosition;
-                    float assignedCancelY;
-                    tempVector3.y = assignedCancelY = tempInt;
-                    UnityEngine.Vector3 newCancelPosition;
-                    mapCancelButtonRoot.localPosition = newCancelPosition = tempVector3;
+                    UnityEngine.Vector3 cancelPosition = mapCancelButtonRoot.localPosition;
+                    cancelPosition.y = 20;
+                    mapCancelButtonRoot.localPosition = cancelPosition;
                     ( miniHeroes )[( (int)( validLegendList )[selectedLegendSlot] )].jiggle("pulse");
                     if (storyMode)
                     {
@@ -530,12 +466,9 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
                         currentCinematicStep = 0;
                         activeCinematic = ( DB.maps )[selectedMapNode.myMap].storyCinematic;
                         executeCinematicStep();
-                        tempFloat = 10f;
-                        tempVector32 = selectMissionText.localPosition;
-                        float assignedMissionTextY;
-                        tempVector32.y = assignedMissionTextY = tempFloat;
-                        UnityEngine.Vector3 newMissionTextPosition;
-                        selectMissionText.localPosition = newMissionTextPosition = tempVector32;
+                        UnityEngine.Vector3 missionTextPosition = selectMissionText.localPosition;
+                        missionTextPosition.y = 10f;
+                        selectMissionText.localPosition = missionTextPosition;
                         ( DB.legends )[( (int)( validLegendList )[selectedLegendSlot] )].lastPlayedStoryMission = ( selectedMapNode.chapterNumber - 1 );
                         saveAndUpdateCloud();
                     }
@@ -677,19 +610,15 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
                         {
                             float shiftedX = ( portraitSlots )[portraitSlotIndex].defaultPosition + 1.5f;
                             UnityEngine.Vector3 portraitPosition = ( portraitSlots )[portraitSlotIndex].tran.localPosition;
-                            float assignedX;
-                            portraitPosition.x = assignedX = shiftedX;
-                            UnityEngine.Vector3 newPortraitPosition;
-                            ( portraitSlots )[portraitSlotIndex].tran.localPosition = newPortraitPosition = portraitPosition;
+                            portraitPosition.x = shiftedX;
+                            ( portraitSlots )[portraitSlotIndex].tran.localPosition = portraitPosition;
                         }
                         else
                         {
                             float shiftedX = ( portraitSlots )[portraitSlotIndex].defaultPosition - 1.5f;
                             UnityEngine.Vector3 portraitPosition = ( portraitSlots )[portraitSlotIndex].tran.localPosition;
-                            float assignedX;
-                            portraitPosition.x = assignedX = shiftedX;
-                            UnityEngine.Vector3 newPortraitPosition;
-                            ( portraitSlots )[portraitSlotIndex].tran.localPosition = newPortraitPosition = portraitPosition;
+                            portraitPosition.x = shiftedX;
+                            ( portraitSlots )[portraitSlotIndex].tran.localPosition = portraitPosition;
                         }
 
                         // If the same character is already in slot 1, that copy is hidden at once,
@@ -698,30 +627,23 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
                         if (portraitSlotIndex == 0 && ( portraitSlots )[1].activePortrait == ( DB.cinematics[activeCinematic].steps[currentCinematicStep].portraitCommands )[i].whichPortrait)
                         {
                             ( portraitSlots )[1].activePortrait = CharacterPortraitEnum.empty;
-                            int hiddenAlpha = 0;
                             UnityEngine.Color otherColor = ( portraitSlots )[1].rend.material.color;
-                            float assignedAlpha;
-                            otherColor.a = assignedAlpha = hiddenAlpha;
-                            UnityEngine.Color newOtherColor;
-                            ( portraitSlots )[1].rend.material.color = newOtherColor = otherColor;
+                            otherColor.a = 0;
+                            ( portraitSlots )[1].rend.material.color = otherColor;
                             ( portraitSlots )[1].rend.enabled = false;
                             if (( portraitSlots )[portraitSlotIndex].tran.localScale.x < 0)
                             {
                                 float shiftedX = ( portraitSlots )[portraitSlotIndex].defaultPosition - 1.5f;
                                 UnityEngine.Vector3 portraitPosition = ( portraitSlots )[portraitSlotIndex].tran.localPosition;
-                                float assignedX;
-                                portraitPosition.x = assignedX = shiftedX;
-                                UnityEngine.Vector3 newPortraitPosition;
-                                ( portraitSlots )[portraitSlotIndex].tran.localPosition = newPortraitPosition = portraitPosition;
+                                portraitPosition.x = shiftedX;
+                                ( portraitSlots )[portraitSlotIndex].tran.localPosition = portraitPosition;
                             }
                             else
                             {
                                 float shiftedX = ( portraitSlots )[portraitSlotIndex].defaultPosition + 1.5f;
                                 UnityEngine.Vector3 portraitPosition = ( portraitSlots )[portraitSlotIndex].tran.localPosition;
-                                float assignedX;
-                                portraitPosition.x = assignedX = shiftedX;
-                                UnityEngine.Vector3 newPortraitPosition;
-                                ( portraitSlots )[portraitSlotIndex].tran.localPosition = newPortraitPosition = portraitPosition;
+                                portraitPosition.x = shiftedX;
+                                ( portraitSlots )[portraitSlotIndex].tran.localPosition = portraitPosition;
                             }
 
                         }
@@ -732,30 +654,23 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
                             if (portraitSlotIndex == 3 && ( portraitSlots )[2].activePortrait == ( DB.cinematics[activeCinematic].steps[currentCinematicStep].portraitCommands )[i].whichPortrait)
                             {
                                 ( portraitSlots )[2].activePortrait = CharacterPortraitEnum.empty;
-                                int hiddenAlpha = 0;
                                 UnityEngine.Color otherColor = ( portraitSlots )[2].rend.material.color;
-                                float assignedAlpha;
-                                otherColor.a = assignedAlpha = hiddenAlpha;
-                                UnityEngine.Color newOtherColor;
-                                ( portraitSlots )[2].rend.material.color = newOtherColor = otherColor;
+                                otherColor.a = 0;
+                                ( portraitSlots )[2].rend.material.color = otherColor;
                                 ( portraitSlots )[2].rend.enabled = false;
                                 if (( portraitSlots )[portraitSlotIndex].tran.localScale.x < 0)
                                 {
                                     float shiftedX = ( portraitSlots )[portraitSlotIndex].defaultPosition - 1.5f;
                                     UnityEngine.Vector3 portraitPosition = ( portraitSlots )[portraitSlotIndex].tran.localPosition;
-                                    float assignedX;
-                                    portraitPosition.x = assignedX = shiftedX;
-                                    UnityEngine.Vector3 newPortraitPosition;
-                                    ( portraitSlots )[portraitSlotIndex].tran.localPosition = newPortraitPosition = portraitPosition;
+                                    portraitPosition.x = shiftedX;
+                                    ( portraitSlots )[portraitSlotIndex].tran.localPosition = portraitPosition;
                                 }
                                 else
                                 {
                                     float shiftedX = ( portraitSlots )[portraitSlotIndex].defaultPosition + 1.5f;
                                     UnityEngine.Vector3 portraitPosition = ( portraitSlots )[portraitSlotIndex].tran.localPosition;
-                                    float assignedX;
-                                    portraitPosition.x = assignedX = shiftedX;
-                                    UnityEngine.Vector3 newPortraitPosition;
-                                    ( portraitSlots )[portraitSlotIndex].tran.localPosition = newPortraitPosition = portraitPosition;
+                                    portraitPosition.x = shiftedX;
+                                    ( portraitSlots )[portraitSlotIndex].tran.localPosition = portraitPosition;
                                 }
 
                             }
@@ -792,7 +707,6 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
     /// </summary>
     public virtual void animatePortraits()
     {
-        bool that = true;
         int t;
         for (t = 0;t < portraitSlots.Length; t++)
         {
@@ -800,20 +714,15 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
             {
                 float fadedAlpha = ( ( portraitSlots )[t].rend.material.color.a - UnityEngine.Time.deltaTime * 3 );
                 UnityEngine.Color fadeColor = ( portraitSlots )[t].rend.material.color;
-                float assignedAlpha;
-                fadeColor.a = assignedAlpha = fadedAlpha;
-                UnityEngine.Color newFadeColor;
-                ( portraitSlots )[t].rend.material.color = newFadeColor = fadeColor;
+                fadeColor.a = fadedAlpha;
+                ( portraitSlots )[t].rend.material.color = fadeColor;
                 // The alpha is clamped to 0 and the renderer disabled, so a faded slot costs
                 // nothing and stops this branch from running again.
                 if (( ( portraitSlots )[t].rend.material.color.a <= 0 ))
                 {
-                    int zeroAlpha = 0;
                     UnityEngine.Color clearColor = ( portraitSlots )[t].rend.material.color;
-                    float assignedZeroAlpha;
-                    clearColor.a = assignedZeroAlpha = zeroAlpha;
-                    UnityEngine.Color newClearColor;
-                    ( portraitSlots )[t].rend.material.color = newClearColor = clearColor;
+                    clearColor.a = 0;
+                    ( portraitSlots )[t].rend.material.color = clearColor;
                     ( portraitSlots )[t].rend.enabled = false;
                 }
 
@@ -833,18 +742,13 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
 
                         float shownAlpha = ( ( portraitSlots )[t].rend.material.color.a + UnityEngine.Time.deltaTime * 3 );
                         UnityEngine.Color showColor = ( portraitSlots )[t].rend.material.color;
-                        float assignedAlpha;
-                        showColor.a = assignedAlpha = shownAlpha;
-                        UnityEngine.Color newShowColor;
-                        ( portraitSlots )[t].rend.material.color = newShowColor = showColor;
+                        showColor.a = shownAlpha;
+                        ( portraitSlots )[t].rend.material.color = showColor;
                         if (( ( portraitSlots )[t].rend.material.color.a >= 1 ))
                         {
-                            int fullAlpha = 1;
                             UnityEngine.Color fullColor = ( portraitSlots )[t].rend.material.color;
-                            float assignedFullAlpha;
-                            fullColor.a = assignedFullAlpha = fullAlpha;
-                            UnityEngine.Color newFullColor;
-                            ( portraitSlots )[t].rend.material.color = newFullColor = fullColor;
+                            fullColor.a = 1;
+                            ( portraitSlots )[t].rend.material.color = fullColor;
                         }
 
                     }
@@ -859,33 +763,24 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
             {
                 float dimmedRed = ( portraitSlots )[t].rend.material.color.r - UnityEngine.Time.deltaTime * 3;
                 UnityEngine.Color dimColor = ( portraitSlots )[t].rend.material.color;
-                float assignedRed;
-                dimColor.r = assignedRed = dimmedRed;
-                UnityEngine.Color newDimColor;
-                ( portraitSlots )[t].rend.material.color = newDimColor = dimColor;
+                dimColor.r = dimmedRed;
+                ( portraitSlots )[t].rend.material.color = dimColor;
                 // The 0.5 floor stops overshoot when a large deltaTime steps past it.
                 if (( portraitSlots )[t].rend.material.color.r < 0.5f)
                 {
-                    float minRed = 0.5f;
                     UnityEngine.Color minColor = ( portraitSlots )[t].rend.material.color;
-                    float assignedMinRed;
-                    minColor.r = assignedMinRed = minRed;
-                    UnityEngine.Color newMinColor;
-                    ( portraitSlots )[t].rend.material.color = newMinColor = minColor;
+                    minColor.r = 0.5f;
+                    ( portraitSlots )[t].rend.material.color = minColor;
                 }
 
                 float greenValue = ( portraitSlots )[t].rend.material.color.r;
                 UnityEngine.Color greenColor = ( portraitSlots )[t].rend.material.color;
-                float assignedGreen;
-                greenColor.g = assignedGreen = greenValue;
-                UnityEngine.Color newGreenColor;
-                ( portraitSlots )[t].rend.material.color = newGreenColor = greenColor;
+                greenColor.g = greenValue;
+                ( portraitSlots )[t].rend.material.color = greenColor;
                 float blueValue = ( portraitSlots )[t].rend.material.color.r;
                 UnityEngine.Color blueColor = ( portraitSlots )[t].rend.material.color;
-                float assignedBlue;
-                blueColor.b = assignedBlue = blueValue;
-                UnityEngine.Color newBlueColor;
-                ( portraitSlots )[t].rend.material.color = newBlueColor = blueColor;
+                blueColor.b = blueValue;
+                ( portraitSlots )[t].rend.material.color = blueColor;
             }
             else
             {
@@ -893,47 +788,35 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
                 {
                     float brightenedRed = ( portraitSlots )[t].rend.material.color.r + UnityEngine.Time.deltaTime * 3;
                     UnityEngine.Color brightColor = ( portraitSlots )[t].rend.material.color;
-                    float assignedRed;
-                    brightColor.r = assignedRed = brightenedRed;
-                    UnityEngine.Color newBrightColor;
-                    ( portraitSlots )[t].rend.material.color = newBrightColor = brightColor;
+                    brightColor.r = brightenedRed;
+                    ( portraitSlots )[t].rend.material.color = brightColor;
                     if (( portraitSlots )[t].rend.material.color.r > 1)
                     {
-                        int maxRed = 1;
                         UnityEngine.Color maxColor = ( portraitSlots )[t].rend.material.color;
-                        float assignedMaxRed;
-                        maxColor.r = assignedMaxRed = maxRed;
-                        UnityEngine.Color newMaxColor;
-                        ( portraitSlots )[t].rend.material.color = newMaxColor = maxColor;
+                        maxColor.r = 1;
+                        ( portraitSlots )[t].rend.material.color = maxColor;
                     }
 
                     float greenValue = ( portraitSlots )[t].rend.material.color.r;
                     UnityEngine.Color greenColor = ( portraitSlots )[t].rend.material.color;
-                    float assignedGreen;
-                    greenColor.g = assignedGreen = greenValue;
-                    UnityEngine.Color newGreenColor;
-                    ( portraitSlots )[t].rend.material.color = newGreenColor = greenColor;
+                    greenColor.g = greenValue;
+                    ( portraitSlots )[t].rend.material.color = greenColor;
                     float blueValue = ( portraitSlots )[t].rend.material.color.r;
                     UnityEngine.Color blueColor = ( portraitSlots )[t].rend.material.color;
-                    float assignedBlue;
-                    blueColor.b = assignedBlue = blueValue;
-                    UnityEngine.Color newBlueColor;
-                    ( portraitSlots )[t].rend.material.color = newBlueColor = blueColor;
+                    blueColor.b = blueValue;
+                    ( portraitSlots )[t].rend.material.color = blueColor;
                 }
 
             }
 
             // The raise or lower is an instant snap, not an animation.
-            if (( ( portraitSlots )[t].active == that ))
+            if (( portraitSlots )[t].active)
             {
                 if (( portraitSlots )[t].tran.localPosition.y != 0.5f)
                 {
-                    float raisedY = 0.5f;
                     UnityEngine.Vector3 raisedPosition = ( portraitSlots )[t].tran.localPosition;
-                    float assignedRaisedY;
-                    raisedPosition.y = assignedRaisedY = raisedY;
-                    UnityEngine.Vector3 newRaisedPosition;
-                    ( portraitSlots )[t].tran.localPosition = newRaisedPosition = raisedPosition;
+                    raisedPosition.y = 0.5f;
+                    ( portraitSlots )[t].tran.localPosition = raisedPosition;
                 }
 
             }
@@ -943,12 +826,9 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
                 {
                     if (( portraitSlots )[t].tran.localPosition.y != 0)
                     {
-                        int loweredY = 0;
                         UnityEngine.Vector3 loweredPosition = ( portraitSlots )[t].tran.localPosition;
-                        float assignedLoweredY;
-                        loweredPosition.y = assignedLoweredY = loweredY;
-                        UnityEngine.Vector3 newLoweredPosition;
-                        ( portraitSlots )[t].tran.localPosition = newLoweredPosition = loweredPosition;
+                        loweredPosition.y = 0;
+                        ( portraitSlots )[t].tran.localPosition = loweredPosition;
                     }
 
                 }
@@ -962,18 +842,14 @@ public partial class MenuBrain : UnityEngine.MonoBehaviour
                 // at 60 fps each frame covers 20% of the remaining distance.
                 float lerpedX = UnityEngine.Mathf.Lerp(( portraitSlots )[t].tran.localPosition.x, ( portraitSlots )[t].defaultPosition, ( UnityEngine.Time.deltaTime * 12 ));
                 UnityEngine.Vector3 slidePosition = ( portraitSlots )[t].tran.localPosition;
-                float assignedSlideX;
-                slidePosition.x = assignedSlideX = lerpedX;
-                UnityEngine.Vector3 newSlidePosition;
-                ( portraitSlots )[t].tran.localPosition = newSlidePosition = slidePosition;
+                slidePosition.x = lerpedX;
+                ( portraitSlots )[t].tran.localPosition = slidePosition;
                 if (( UnityEngine.Mathf.Abs(( ( portraitSlots )[t].defaultPosition - ( portraitSlots )[t].tran.localPosition.x )) <= 0.01f ))
                 {
                     float snappedX = ( portraitSlots )[t].defaultPosition;
                     UnityEngine.Vector3 snapPosition = ( portraitSlots )[t].tran.localPosition;
-                    float assignedSnapX;
-                    snapPosition.x = assignedSnapX = snappedX;
-                    UnityEngine.Vector3 newSnapPosition;
-                    ( portraitSlots )[t].tran.localPosition = newSnapPosition = snapPosition;
+                    snapPosition.x = snappedX;
+                    ( portraitSlots )[t].tran.localPosition = snapPosition;
                 }
 
             }
