@@ -13,7 +13,7 @@ public class AndroidCloudPrintout : MonoBehaviour
 	/// </summary>
 	public virtual void Start()
 	{
-		if ((bool)GameObject.Find("DATABASE"))
+		if (GameObject.Find("DATABASE"))
 		{
 			DB = (Database)GameObject.Find("DATABASE").GetComponent(typeof(Database));
 		}
@@ -21,7 +21,7 @@ public class AndroidCloudPrintout : MonoBehaviour
 
 	public virtual void Update()
 	{
-		if ((bool)DB)
+		if (DB)
 		{
 			// Copied every frame, so the text follows each save without any callback.
 			myTextMesh.text = DB.androidCloudString;

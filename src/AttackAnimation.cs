@@ -31,7 +31,7 @@ public class AttackAnimation : MonoBehaviour
 	/// </summary>
 	public virtual void Awake()
 	{
-		if ((bool)GameObject.Find("MOTHERBRAIN"))
+		if (GameObject.Find("MOTHERBRAIN"))
 		{
 			motherBrain = (MotherBrain)GameObject.Find("MOTHERBRAIN").GetComponent(typeof(MotherBrain));
 		}
@@ -84,14 +84,13 @@ public class AttackAnimation : MonoBehaviour
 			{
 				// The x scale is set to exactly -1 or 1, dropping any other magnitude the flipper
 				// had.
-				int newScale = -1;
 				Vector3 scale = flippers[index].localScale;
-				scale.x = newScale;
+				scale.x = -1;
 				flippers[index].localScale = scale;
 				// Child AttackAnimations on flippers get the same flag so their muzzle effects
 				// rotate to match.
 				AttackAnimation other = (AttackAnimation)flippers[index].GetComponent(typeof(AttackAnimation));
-				if ((bool)other)
+				if (other)
 				{
 					other.currentlyFlipped = true;
 				}
@@ -104,12 +103,11 @@ public class AttackAnimation : MonoBehaviour
 				currentlyFlipped = false;
 				for (index = 0; index < flippers.Length; index += 1)
 				{
-					int newScale = 1;
 					Vector3 scale = flippers[index].localScale;
-					scale.x = newScale;
+					scale.x = 1;
 					flippers[index].localScale = scale;
 					AttackAnimation other = (AttackAnimation)flippers[index].GetComponent(typeof(AttackAnimation));
-					if ((bool)other)
+					if (other)
 					{
 						other.currentlyFlipped = false;
 					}
@@ -144,7 +142,7 @@ public class AttackAnimation : MonoBehaviour
 	/// </summary>
 	public void triggerMuzzleEffect(int whichEffect)
 	{
-		if ((bool)effectPivot)
+		if (effectPivot)
 		{
 			if (motherBrain.globalEffects[whichEffect].swipe)
 			{
@@ -208,7 +206,7 @@ public class AttackAnimation : MonoBehaviour
 	/// </summary>
 	public void triggerMuzzleEffect2(int whichEffect)
 	{
-		if ((bool)effectPivot2)
+		if (effectPivot2)
 		{
 			if (currentlyFlipped)
 			{

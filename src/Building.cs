@@ -135,26 +135,21 @@ public class Building : MonoBehaviour
 			// Health maps to a 0..20 width; 45 health gives 0.45 * 20 = 9. Negative health is
 			// clamped to 0.
 			ratio = desiredDeficitWidth / 100f;
-			float getRealValue;
-			getRealValue = ratio * 20f;
-			float newBarWidth = getRealValue;
 			Vector3 barScale = healthBar.localScale;
-			barScale.x = newBarWidth;
+			barScale.x = ratio * 20f;
 			healthBar.localScale = barScale;
 			// Living buildings keep at least 1.2 width so a sliver stays visible; at 0 health the
 			// bar may be empty.
 			if (healthBar.localScale.x < 1.2f && health > 0)
 			{
-				float desiredWidth = 1.2f;
 				Vector3 minimumScale = healthBar.localScale;
-				minimumScale.x = desiredWidth;
+				minimumScale.x = 1.2f;
 				healthBar.localScale = minimumScale;
 			}
 			// The flash starts fully opaque on each hit.
 			healthBarFlash.enabled = true;
-			float setAlpha = 1f;
 			Color flashColor = healthBarFlash.color;
-			flashColor.a = setAlpha;
+			flashColor.a = 1f;
 			healthBarFlash.color = flashColor;
 		}
 	}
@@ -188,9 +183,8 @@ public class Building : MonoBehaviour
 			healthBarDeficit.localScale = deficitScale;
 			if (healthBarDeficit.localScale.x < 0)
 			{
-				int desiredWidth = 0;
 				Vector3 clampedScale = healthBarDeficit.localScale;
-				clampedScale.x = desiredWidth;
+				clampedScale.x = 0;
 				healthBarDeficit.localScale = clampedScale;
 			}
 		}

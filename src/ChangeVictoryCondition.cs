@@ -10,7 +10,7 @@ public class ChangeVictoryCondition : MonoBehaviour
 	public VictoryCondition myCondition;
 	public virtual void Start()
 	{
-		if ((bool)GameObject.Find("DATABASE"))
+		if (GameObject.Find("DATABASE"))
 		{
 			DB = (Database)GameObject.Find("DATABASE").GetComponent(typeof(Database));
 		}
@@ -22,13 +22,13 @@ public class ChangeVictoryCondition : MonoBehaviour
 	/// </summary>
 	public virtual void Update()
 	{
-		if ((bool)DB && DB.levelToLoad != myMap)
+		if (DB && DB.levelToLoad != myMap)
 		{
 			enabled = false;
 		}
 		else
 		{
-			if ((bool)DB && DB.levelToLoad == myMap)
+			if (DB && DB.levelToLoad == myMap)
 			{
 				DB.victoryCondition = myCondition;
 				enabled = false;

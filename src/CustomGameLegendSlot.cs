@@ -78,7 +78,7 @@ public class CustomGameLegendSlot : MonoBehaviour
 
 	public void updateInfo()
 	{
-		myPortraitRenderer.material.mainTexture = (Texture)menuBrain.portraitArt[(int)menuBrain.DB.legends[(int)myLegend].portrait];
+		myPortraitRenderer.material.mainTexture = menuBrain.portraitArt[(int)menuBrain.DB.legends[(int)myLegend].portrait];
 		// team is 1-based; team 0 would index -1.
 		iconRenderers[1].sprite = teamSprites[team - 1];
 		// Any status other than player shows the second sprite.

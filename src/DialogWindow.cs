@@ -240,8 +240,7 @@ public class DialogWindow : MonoBehaviour
         longWoodTransform[4].localScale = scale;
 
         // The banner is optional. A missing or destroyed reference skips this block.
-        bool flag = (bool)(UnityEngine.Object)topBanner;
-        if (flag)
+        if (topBanner)
         {
             position = topBanner.position;
             // The banner is centred over the top middle piece by stepping back half of that

@@ -11,7 +11,7 @@ public class DoodadDelete : MonoBehaviour
     public virtual void Awake()
     {
         // Awake fails if no object named MOTHERBRAIN exists or if it has no MotherBrain component.
-        motherBrain = (MotherBrain)(UnityEngine.Object)GameObject.Find("MOTHERBRAIN").GetComponent(typeof(MotherBrain));
+        motherBrain = (MotherBrain)GameObject.Find("MOTHERBRAIN").GetComponent(typeof(MotherBrain));
     }
 
     public virtual void Update()

@@ -53,7 +53,7 @@ public class Effect : MonoBehaviour
     /// </summary>
     public virtual void Awake()
     {
-        if (!(bool)(UnityEngine.Object)myTransform)
+        if (!myTransform)
             myTransform = transform;
         enabled = false;
         // Animators stay on for 0.2 s so they can initialise before being switched off.
@@ -78,12 +78,11 @@ public class Effect : MonoBehaviour
         // While this effect is still alive, the play request goes to the backup effect instead of
         // restarting this one. It copies this effect's y rotation first, so overlapping plays look
         // alike.
-        if ((bool)(UnityEngine.Object)backupEffect && !(life <= 0))
+        if (backupEffect && !(life <= 0))
         {
-            float y = myTransform.localEulerAngles.y;
-            Vector3 vector = backupEffect.myTransform.localEulerAngles;
-            vector.y = y;
-            backupEffect.myTransform.localEulerAngles = vector;
+            Vector3 angles = backupEffect.myTransform.localEulerAngles;
+            angles.y = myTransform.localEulerAngles.y;
+            backupEffect.myTransform.localEulerAngles = angles;
             backupEffect.Play(where);
         }
         else
@@ -93,14 +92,13 @@ public class Effect : MonoBehaviour
             myTransform.position = where;
             for (index = 0; index < renderers.Length; index++)
             {
-                if ((bool)(UnityEngine.Object)renderers[index])
+                if (renderers[index])
                 {
                     renderers[index].enabled = true;
                     // InitialAlpha is indexed in step with renderers, so it must be at least as
                     // long.
-                    float a = initialAlpha[index];
                     Color color = renderers[index].color;
-                    color.a = a;
+                    color.a = initialAlpha[index];
                     renderers[index].color = color;
                 }
             }
@@ -111,12 +109,11 @@ public class Effect : MonoBehaviour
             }
             for (index = 0; index < randomRotation.Length; index++)
             {
-                int num = 0;
-                Vector3 vector2 = randomRotation[index].tran.localEulerAngles;
+                Vector3 angles = randomRotation[index].tran.localEulerAngles;
                 // The y rotation is zeroed before the random Rotate, so the angle is absolute
                 // within min and max rather than accumulating.
-                vector2.y = num;
-                randomRotation[index].tran.localEulerAngles = vector2;
+                angles.y = 0;
+                randomRotation[index].tran.localEulerAngles = angles;
                 randomRotation[index].tran.Rotate(new Vector3(0, UnityEngine.Random.Range(randomRotation[index].min, randomRotation[index].max), 0));
             }
             for (index = 0; index < particleSystems.Length; index++)
@@ -138,7 +135,7 @@ public class Effect : MonoBehaviour
         enabled = false;
         for (int index = 0; index < renderers.Length; index++)
         {
-            if ((bool)(UnityEngine.Object)renderers[index])
+            if (renderers[index])
                 renderers[index].enabled = false;
         }
         for (int index2 = 0; index2 < animators.Length; index2++)
@@ -173,7 +170,7 @@ public class Effect : MonoBehaviour
                     }
                     for (int index2 = 0; index2 < renderers.Length; index2++)
                     {
-                        if ((bool)(UnityEngine.Object)renderers[index2])
+                        if (renderers[index2])
                             renderers[index2].enabled = false;
                     }
                     enabled = false;
@@ -189,19 +186,17 @@ public class Effect : MonoBehaviour
             // An alpha transform's x scale drives the renderer alpha, so an animator can fade
             // sprites by scaling. A renderer with no alpha transform is forced to fully opaque.
             // The alpha array must be at least as long as renderers.
-            if ((bool)(UnityEngine.Object)renderers[index] && (bool)(UnityEngine.Object)alpha[index])
+            if (renderers[index] && alpha[index])
             {
-                float a = alpha[index].localScale.x;
                 Color color = renderers[index].color;
-                color.a = a;
+                color.a = alpha[index].localScale.x;
                 renderers[index].color = color;
             }
-            else if ((bool)(UnityEngine.Object)renderers[index] && (UnityEngine.Object)alpha[index] == (UnityEngine.Object)null)
+            else if (renderers[index] && alpha[index] == null)
             {
-                int a2 = 1;
-                Color color2 = renderers[index].color;
-                color2.a = a2;
-                renderers[index].color = color2;
+                Color color = renderers[index].color;
+                color.a = 1;
+                renderers[index].color = color;
             }
         }
     }

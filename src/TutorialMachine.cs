@@ -23,11 +23,11 @@ public class TutorialMachine : MonoBehaviour
 	/// </summary>
 	public virtual void Start()
 	{
-		if ((bool)GameObject.Find("MOTHERBRAIN"))
+		if (GameObject.Find("MOTHERBRAIN"))
 		{
 			motherBrain = (MotherBrain)GameObject.Find("MOTHERBRAIN").GetComponent(typeof(MotherBrain));
 		}
-		if (!DB && (bool)GameObject.Find("DATABASE"))
+		if (!DB && GameObject.Find("DATABASE"))
 		{
 			DB = (Database)GameObject.Find("DATABASE").GetComponent(typeof(Database));
 		}
@@ -36,14 +36,14 @@ public class TutorialMachine : MonoBehaviour
 	public virtual void Update()
 	{
 		// On any other map the machine disables itself for good, since nothing here re-enables it.
-		if ((bool)DB && DB.levelToLoad != myMap)
+		if (DB && DB.levelToLoad != myMap)
 		{
-			((Behaviour)this).enabled = false;
+			enabled = false;
 		}
 		else
 		{
 			// Waits, without advancing, until both references exist.
-			if (!((bool)DB && (bool)motherBrain))
+			if (!(DB && motherBrain))
 			{
 				return;
 			}
@@ -51,7 +51,7 @@ public class TutorialMachine : MonoBehaviour
 			// and it never moves back.
 			for (int i = 0; i < Extensions.get_length(forceStep); i++)
 			{
-				if ((float)motherBrain.currentRound == forceStep[i].x && currentStep < forceStep[i].y)
+				if (motherBrain.currentRound == forceStep[i].x && currentStep < forceStep[i].y)
 				{
 					currentStep = (int)forceStep[i].y;
 				}
@@ -63,7 +63,7 @@ public class TutorialMachine : MonoBehaviour
 			}
 			// Each branch fires its cinematic, clears the flag it consumed and advances one step,
 			// so at most one step fires per frame.
-			if (tutorialSteps[currentStep].stepType == TutorialStepType.selectedRestrictedTile && (bool)motherBrain.lastTappedTile && motherBrain.lastTappedTile.r == motherBrain.restrictInputToTile.x && motherBrain.lastTappedTile.c == motherBrain.restrictInputToTile.y)
+			if (tutorialSteps[currentStep].stepType == TutorialStepType.selectedRestrictedTile && motherBrain.lastTappedTile && motherBrain.lastTappedTile.r == motherBrain.restrictInputToTile.x && motherBrain.lastTappedTile.c == motherBrain.restrictInputToTile.y)
 			{
 				motherBrain.forceCinematic(tutorialSteps[currentStep].cinematicToTrigger);
 				// Cleared so the same tap cannot satisfy a later tap step.

@@ -755,8 +755,7 @@ public class Unit : MonoBehaviour
       
       //super-duper hack to keep the bar from shrinking too small...
       if (healthBar.localScale.x < 1.2f && health > 0){
-      	var tempScaleValue3 = 1.2f;
-      	healthBar.localScale= new Vector3(tempScaleValue3, healthBar.localScale.y, healthBar.localScale.z);
+      	healthBar.localScale= new Vector3(1.2f, healthBar.localScale.y, healthBar.localScale.z);
       }
 	}
 	
@@ -778,8 +777,7 @@ public class Unit : MonoBehaviour
 			var tempScaleValue = healthBarDeficit.localScale.x - Time.deltaTime * 20;
 			healthBarDeficit.localScale = new Vector3(tempScaleValue, healthBarDeficit.localScale.y, healthBarDeficit.localScale.z);
 			if (healthBarDeficit.localScale.x < 0) {
-				var tempScaleValue2 = 0;
-				healthBarDeficit.localScale = new Vector3(tempScaleValue2, healthBarDeficit.localScale.y, healthBarDeficit.localScale.z);
+				healthBarDeficit.localScale = new Vector3(0, healthBarDeficit.localScale.y, healthBarDeficit.localScale.z);
 			}
 		}
 	}
