@@ -1154,7 +1154,7 @@ public partial class MotherBrain : MonoBehaviour
 								else {
 									int row = (int)this.cinematicTiles [(int)this.DB.cinematics [this.activeCinematic].steps [this.currentCinematicStep].cinematicTile.x].x;
 									int column = (int)this.cinematicTiles [(int)this.DB.cinematics [this.activeCinematic].steps [this.currentCinematicStep].cinematicTile.x].y;
-									this.restrictInputToTile = new Vector2 ((float)(row), (float)(column));
+									this.restrictInputToTile = new Vector2 (row, column);
 								}
 							}
 							else {
@@ -1259,9 +1259,8 @@ public partial class MotherBrain : MonoBehaviour
 						// offset is reversed to the other side.
 						if ((slot == 0) && (this.portraitSlots [1].activePortrait == this.DB.cinematics [this.activeCinematic].steps [this.currentCinematicStep].portraitCommands [k].whichPortrait)) {
 							this.portraitSlots [1].activePortrait = CharacterPortraitEnum.empty;
-							int alpha = 0;
 							Color color = this.portraitSlots [1].rend.material.color;
-							color.a = alpha;
+							color.a = 0;
 							this.portraitSlots [1].rend.material.color = color;
 							this.portraitSlots [1].rend.enabled = false;
 							if (this.portraitSlots [slot].tran.localScale.x < 0) {
@@ -1281,9 +1280,8 @@ public partial class MotherBrain : MonoBehaviour
 							// Slots 3 and 2 are paired the same way, with 3 taking over from 2.
 							if ((slot == 3) && (this.portraitSlots [2].activePortrait == this.DB.cinematics [this.activeCinematic].steps [this.currentCinematicStep].portraitCommands [k].whichPortrait)) {
 								this.portraitSlots [2].activePortrait = CharacterPortraitEnum.empty;
-								int alpha = 0;
 								Color color = this.portraitSlots [2].rend.material.color;
-								color.a = alpha;
+								color.a = 0;
 								this.portraitSlots [2].rend.material.color = color;
 								this.portraitSlots [2].rend.enabled = false;
 								if (this.portraitSlots [slot].tran.localScale.x < 0) {

@@ -6,13 +6,9 @@ public partial class MotherBrain : MonoBehaviour
 {
 	public virtual void conBuff()
 	{
-		bool flag = default(bool);
-		Vector3 vector = default(Vector3);
 		Vector3 localPosition = damagePreviewTextCenter.localPosition;
-		float x;
-		localPosition.x = (x = 0.035f);
-		Vector3 localPosition2;
-		damagePreviewTextCenter.localPosition = (localPosition2 = localPosition);
+		localPosition.x = 0.035f;
+		damagePreviewTextCenter.localPosition = localPosition;
 		damagePreviewTextCenter.localScale = new Vector3(0.92f, 0.92f, 1f);
 		attackingUnit = selectedTile.unit;
 		waitTextEffect.Stop();
@@ -26,45 +22,33 @@ public partial class MotherBrain : MonoBehaviour
 		damageNumberRenderers[0].material = damageNumberMaterials[1];
 		damageNumberRenderers[1].material = damageNumberMaterials[3];
 		damageNumberRenderers[2].material = damageNumberMaterials[5];
-		flag = false;
-		vector = cameraLens.ViewportToWorldPoint(new Vector3(0.8f, 0f, 10f));
+		bool flipCheck = false;
+		Vector3 flipPoint = cameraLens.ViewportToWorldPoint(new Vector3(0.8f, 0f, 10f));
 		// The preview is mirrored when the unit sits in the right-most 20% of the viewport, so the
 		// window opens leftward and stays on screen.
-		if (!(attackingUnit.myTransform.position.x < vector.x))
+		if (!(attackingUnit.myTransform.position.x < flipPoint.x))
 		{
-			flag = true;
+			flipCheck = true;
 		}
-		if (flag)
+		if (flipCheck)
 		{
-			int num = -1;
-			Vector3 localScale = damagePreviewWindow.localScale;
-			float x2;
-			localScale.x = (x2 = (float)num);
-			Vector3 localScale2;
-			damagePreviewWindow.localScale = (localScale2 = localScale);
+			Vector3 windowScale = damagePreviewWindow.localScale;
+			windowScale.x = -1f;
+			damagePreviewWindow.localScale = windowScale;
 			// The text group is flipped with the window so that the two flips cancel and the text
 			// still reads correctly, at this screen's 0.92 scale.
-			float num2 = -0.92f;
-			Vector3 localScale3 = damagePreviewTextGroup.localScale;
-			float x3;
-			localScale3.x = (x3 = num2);
-			Vector3 localScale4;
-			damagePreviewTextGroup.localScale = (localScale4 = localScale3);
+			Vector3 groupScale = damagePreviewTextGroup.localScale;
+			groupScale.x = -0.92f;
+			damagePreviewTextGroup.localScale = groupScale;
 		}
 		else
 		{
-			int num3 = 1;
-			Vector3 localScale5 = damagePreviewWindow.localScale;
-			float x4;
-			localScale5.x = (x4 = (float)num3);
-			Vector3 localScale6;
-			damagePreviewWindow.localScale = (localScale6 = localScale5);
-			float num4 = 0.92f;
-			Vector3 localScale7 = damagePreviewTextGroup.localScale;
-			float x5;
-			localScale7.x = (x5 = num4);
-			Vector3 localScale8;
-			damagePreviewTextGroup.localScale = (localScale8 = localScale7);
+			Vector3 windowScale = damagePreviewWindow.localScale;
+			windowScale.x = 1f;
+			damagePreviewWindow.localScale = windowScale;
+			Vector3 groupScale = damagePreviewTextGroup.localScale;
+			groupScale.x = 0.92f;
+			damagePreviewTextGroup.localScale = groupScale;
 		}
 		damagePreviewAnimator.Play("pulse", 0, 0f);
 		// All three preview texts share one string; the index 1 and 2 copies are only restyled by
@@ -78,13 +62,9 @@ public partial class MotherBrain : MonoBehaviour
 	public virtual void conBuilding()
 	{
 		conTutorial = true;
-		bool flag = default(bool);
-		Vector3 vector = default(Vector3);
 		Vector3 localPosition = damagePreviewTextCenter.localPosition;
-		float x;
-		localPosition.x = (x = 0.053f);
-		Vector3 localPosition2;
-		damagePreviewTextCenter.localPosition = (localPosition2 = localPosition);
+		localPosition.x = 0.053f;
+		damagePreviewTextCenter.localPosition = localPosition;
 		damagePreviewTextCenter.localScale = new Vector3(1f, 1f, 1f);
 		attackingBuilding = selectedTile.building;
 		waitTextEffect.Stop();
@@ -97,43 +77,31 @@ public partial class MotherBrain : MonoBehaviour
 		damageNumberRenderers[0].material = damageNumberMaterials[0];
 		damageNumberRenderers[1].material = damageNumberMaterials[2];
 		damageNumberRenderers[2].material = damageNumberMaterials[4];
-		flag = false;
-		vector = cameraLens.ViewportToWorldPoint(new Vector3(0.8f, 0f, 10f));
-		if (!(attackingBuilding.myTransform.position.x < vector.x))
+		bool flipCheck = false;
+		Vector3 flipPoint = cameraLens.ViewportToWorldPoint(new Vector3(0.8f, 0f, 10f));
+		if (!(attackingBuilding.myTransform.position.x < flipPoint.x))
 		{
-			flag = true;
+			flipCheck = true;
 		}
-		if (flag)
+		if (flipCheck)
 		{
-			int num = -1;
-			Vector3 localScale = damagePreviewWindow.localScale;
-			float x2;
-			localScale.x = (x2 = (float)num);
-			Vector3 localScale2;
-			damagePreviewWindow.localScale = (localScale2 = localScale);
+			Vector3 windowScale = damagePreviewWindow.localScale;
+			windowScale.x = -1f;
+			damagePreviewWindow.localScale = windowScale;
 			// The text group is counter-flipped at scale 1 here, unlike the 0.92 used by the buff
 			// preview.
-			int num2 = -1;
-			Vector3 localScale3 = damagePreviewTextGroup.localScale;
-			float x3;
-			localScale3.x = (x3 = (float)num2);
-			Vector3 localScale4;
-			damagePreviewTextGroup.localScale = (localScale4 = localScale3);
+			Vector3 groupScale = damagePreviewTextGroup.localScale;
+			groupScale.x = -1f;
+			damagePreviewTextGroup.localScale = groupScale;
 		}
 		else
 		{
-			int num3 = 1;
-			Vector3 localScale5 = damagePreviewWindow.localScale;
-			float x4;
-			localScale5.x = (x4 = (float)num3);
-			Vector3 localScale6;
-			damagePreviewWindow.localScale = (localScale6 = localScale5);
-			int num4 = 1;
-			Vector3 localScale7 = damagePreviewTextGroup.localScale;
-			float x5;
-			localScale7.x = (x5 = (float)num4);
-			Vector3 localScale8;
-			damagePreviewTextGroup.localScale = (localScale8 = localScale7);
+			Vector3 windowScale = damagePreviewWindow.localScale;
+			windowScale.x = 1f;
+			damagePreviewWindow.localScale = windowScale;
+			Vector3 groupScale = damagePreviewTextGroup.localScale;
+			groupScale.x = 1f;
+			damagePreviewTextGroup.localScale = groupScale;
 		}
 		damagePreviewAnimator.Play("pulse", 0, 0f);
 		// This fills minPotential, which the preview shows as a percentage and capture later deals
@@ -246,13 +214,11 @@ public partial class MotherBrain : MonoBehaviour
 	{
 		// Faction 0 is never anyone's ally. Other factions are looked up in teams at index faction
 		// - 1, so faction 1 reads teams[0].
-		int result = ((whichFaction != 0 && teams[whichFaction - 1] == teams[myFaction - 1]) ? 1 : 0);
-		return result != 0;
+		return whichFaction != 0 && teams[whichFaction - 1] == teams[myFaction - 1];
 	}
 
 	public virtual IEnumerator combat(Unit attacker, Unit defender, bool AItriggered)
 	{
-		bool multikillCheck = true;
 		// An AI unit that cannot attack just ends its turn, with a shorter 0.1 s pause.
 		if (AItriggered && !attacker.canAttack)
 		{
@@ -347,7 +313,7 @@ public partial class MotherBrain : MonoBehaviour
 			{
 				// The gain is truncated toward zero. For example, 25 damage with moneyOnHit 0.5
 				// gives 12, and 1 damage with 0.5 gives 0. Money is indexed by faction - 1.
-				tempMoneyGain = (int)((float)damageDone * attacker.moneyOnHit);
+				tempMoneyGain = (int)(damageDone * attacker.moneyOnHit);
 				money[attacker.faction - 1] += tempMoneyGain;
 			}
 			int healAmount;
@@ -355,7 +321,7 @@ public partial class MotherBrain : MonoBehaviour
 			{
 				// Healing on hit is truncated the same way, and it is applied even if it pushes
 				// health past any usual maximum.
-				healAmount = (int)((float)damageDone * attacker.healOnHit);
+				healAmount = (int)(damageDone * attacker.healOnHit);
 				attacker.health += healAmount;
 				attacker.updateHealthBar();
 			}
@@ -419,12 +385,12 @@ public partial class MotherBrain : MonoBehaviour
 				attacker.health -= damageDone;
 				if (defender.moneyOnHit > 0f)
 				{
-					tempMoneyGain = (int)((float)damageDone * defender.moneyOnHit);
+					tempMoneyGain = (int)(damageDone * defender.moneyOnHit);
 					money[defender.faction - 1] += tempMoneyGain;
 				}
 				if (defender.healOnHit > 0f)
 				{
-					healAmount = (int)((float)damageDone * defender.healOnHit);
+					healAmount = (int)(damageDone * defender.healOnHit);
 					defender.health += healAmount;
 					defender.updateHealthBar();
 				}
@@ -550,7 +516,7 @@ public partial class MotherBrain : MonoBehaviour
 				defender = tempUnit;
 			}
 			// The bool test skips units that were destroyed during the die coroutines.
-			if ((bool)attacker)
+			if (attacker)
 			{
 				attacker.facingDirection = attacker.restingFacing;
 				attacker.updateFacingArt();
@@ -561,7 +527,7 @@ public partial class MotherBrain : MonoBehaviour
 					attacker.canAttack = false;
 					attacker.bonusTurns = 0;
 				}
-				else if (weKilledSomeone && attacker.multikill == multikillCheck && attacker.bonusTurns > 0)
+				else if (weKilledSomeone && attacker.multikill && attacker.bonusTurns > 0)
 				{
 					attacker.bonusTurns--;
 				}
@@ -571,7 +537,7 @@ public partial class MotherBrain : MonoBehaviour
 					StartCoroutine(attacker.freeze(0f));
 				}
 			}
-			if ((bool)defender)
+			if (defender)
 			{
 				defender.facingDirection = defender.restingFacing;
 				defender.updateFacingArt();
@@ -597,8 +563,7 @@ public partial class MotherBrain : MonoBehaviour
 		// A counter is refused only when the attacker carries the matching immunity. Undead
 		// immunity covers ghoul, ghoulpack and vampire, and slayer immunity covers slayer. Every
 		// other pairing counts as a valid counter.
-		int result = (((attacker.immuneToUndeadCounters && defender.unitType == UnitType.ghoul) || (attacker.immuneToUndeadCounters && defender.unitType == UnitType.ghoulpack) || (attacker.immuneToUndeadCounters && defender.unitType == UnitType.vampire) || (attacker.immuneToSlayerCounters && defender.unitType == UnitType.slayer)) ? 0 : 1);
-		return result != 0;
+		return !((attacker.immuneToUndeadCounters && defender.unitType == UnitType.ghoul) || (attacker.immuneToUndeadCounters && defender.unitType == UnitType.ghoulpack) || (attacker.immuneToUndeadCounters && defender.unitType == UnitType.vampire) || (attacker.immuneToSlayerCounters && defender.unitType == UnitType.slayer));
 	}
 
 	public virtual IEnumerator destroyCliff(Unit attacker, Tile defender)
@@ -649,7 +614,7 @@ public partial class MotherBrain : MonoBehaviour
 		}
 		attacker.updateFacingArt();
 		combatInProgress = false;
-		if ((bool)attacker)
+		if (attacker)
 		{
 			attacker.facingDirection = attacker.restingFacing;
 			attacker.updateFacingArt();
@@ -680,20 +645,20 @@ public partial class MotherBrain : MonoBehaviour
 			aggroDefenders = false;
 			for (int i = 0; i < masterUnitArray.Length; i++)
 			{
-				if ((bool)masterUnitArray[i] && masterUnitArray[i].faction == activeFaction && masterUnitArray[i].defending)
+				if (masterUnitArray[i] && masterUnitArray[i].faction == activeFaction && masterUnitArray[i].defending)
 				{
 					selectedUnit = masterUnitArray[i];
 					selectedTile = selectedUnit.myTile;
 					AIDetermineReachableTiles(selectedUnit.movementRange, (int)selectedUnit.attackRange.y, true);
 					AIFindBestTarget(false);
-					if ((bool)bestTarget)
+					if (bestTarget)
 					{
 						selectedUnit.defending = false;
 						for (int j = 0; j < grid.row.Length; j++)
 						{
 							for (int k = 0; k < grid.row[j].column.Length; k++)
 							{
-								if ((bool)grid.row[j].column[k] && grid.row[j].column[k].reachable && (bool)grid.row[j].column[k].unit && grid.row[j].column[k].unit.faction == selectedUnit.faction)
+								if (grid.row[j].column[k] && grid.row[j].column[k].reachable && grid.row[j].column[k].unit && grid.row[j].column[k].unit.faction == selectedUnit.faction)
 								{
 									grid.row[j].column[k].unit.defending = false;
 								}
@@ -772,22 +737,21 @@ public partial class MotherBrain : MonoBehaviour
 	public virtual void AISelectUnit()
 	{
 		selectedUnit = null;
-		GameObject[] array = null;
-		array = GameObject.FindGameObjectsWithTag("Unit");
-		bool flag = true;
+		GameObject[] unitObjects = GameObject.FindGameObjectsWithTag("Unit");
+		bool searching = true;
 		// The passes scan priorities from currentAIPass upward. After 20 passes with no unit
 		// found, it resets to 0 and returns null, which switches the AI into purchase mode.
-		while (flag)
+		while (searching)
 		{
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < unitObjects.Length; i++)
 			{
-				Unit unit = (Unit)array[i].GetComponent(typeof(Unit));
+				Unit unit = (Unit)unitObjects[i].GetComponent(typeof(Unit));
 				if (!unit || unit.faction != activeFaction || unit.turnDone || unit.AIPriority != currentAIPass)
 				{
 					continue;
 				}
 				selectedUnit = unit;
-				flag = false;
+				searching = false;
 				break;
 			}
 			if (selectedUnit == null)
@@ -796,11 +760,11 @@ public partial class MotherBrain : MonoBehaviour
 			}
 			if (currentAIPass >= 20)
 			{
-				flag = false;
+				searching = false;
 				currentAIPass = 0;
 			}
 		}
-		if ((bool)selectedUnit)
+		if (selectedUnit)
 		{
 			selectedTile = selectedUnit.myTile;
 			selectedUnit.state = AIState.waiting;
@@ -821,7 +785,7 @@ public partial class MotherBrain : MonoBehaviour
 			{
 				for (int j = 0; j < grid.row[i].column.Length; j++)
 				{
-					if ((bool)grid.row[i].column[j] && grid.row[i].column[j].validMoveTarget)
+					if (grid.row[i].column[j] && grid.row[i].column[j].validMoveTarget)
 					{
 						// Attack reach is spread from every tile the unit could move to.
 						// attackRange.y is used as the maximum range.
@@ -860,7 +824,7 @@ public partial class MotherBrain : MonoBehaviour
 			{
 				for (int j = 0; j < grid.row[i].column.Length; j++)
 				{
-					if ((bool)grid.row[i].column[j] && grid.row[i].column[j].validMoveTarget)
+					if (grid.row[i].column[j] && grid.row[i].column[j].validMoveTarget)
 					{
 						radiateReachability(grid.row[i].column[j], (int)selectedUnit.attackRange.y);
 					}
@@ -879,7 +843,7 @@ public partial class MotherBrain : MonoBehaviour
 		// and whatever their terrain or units, as attack range is counted. longDistanceRange keeps
 		// the most reach left that a tile was met with, so a tile already met with as much left is
 		// not spread from again.
-		if (!(bool)fromTile || fromTile.longDistanceRange >= reach)
+		if (!fromTile || fromTile.longDistanceRange >= reach)
 		{
 			return;
 		}
@@ -900,7 +864,7 @@ public partial class MotherBrain : MonoBehaviour
 		{
 			for (int j = 0; j < grid.row[i].column.Length; j++)
 			{
-				if ((bool)grid.row[i].column[j])
+				if (grid.row[i].column[j])
 				{
 					grid.row[i].column[j].reachable = false;
 					// A longDistanceRange of -1 marks a tile with no range computed yet.

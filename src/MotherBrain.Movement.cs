@@ -609,7 +609,7 @@ public partial class MotherBrain : MonoBehaviour {
 		var centerPosition = damagePreviewTextCenter.localPosition;
 		centerPosition.x = 0.02f;
 		damagePreviewTextCenter.localPosition = centerPosition;
-		damagePreviewTextCenter.localScale = new Vector3((float)0.92, (float)0.92, (float)0.92);
+		damagePreviewTextCenter.localScale = new Vector3(0.92f, 0.92f, 0.92f);
 
 		soundPool.Play(2);
 

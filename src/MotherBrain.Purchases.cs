@@ -51,19 +51,17 @@ public partial class MotherBrain : MonoBehaviour {
 	/// It adds to them and never resets them, so calling it twice applies each perk twice.
 	/// </summary>
 	public virtual void applyGlobalPerks(bool forceUnlock){
-		bool global = true;
-
 		for (int i = 0; i < legends.Length; i ++){
 			int countNum = (int) legends[i];
 			// The value 999 is skipped as a non-leader slot before it can index DB.legends.
-			if (countNum != 999){
+			if (countNum != (int)LegendEnum.empty){
 				if (legendPowers[i] != LegendPowerSetting.off){
 					for (int j = 0; j < DB.legends[countNum].perkList.Length; j ++){
 						// forceUnlock applies every perk whether or not the player has unlocked
 						// it.
 						if (DB.legends[countNum].perkList[j].unlocked == true || forceUnlock == true){
 							for (int k = 0; k < DB.legends[countNum].perkList[j].effects.Length; k ++){
-								if (DB.legends[countNum].perkList[j].effects[k].globalEffect == global){
+								if (DB.legends[countNum].perkList[j].effects[k].globalEffect == true){
 									if (DB.legends[countNum].perkList[j].effects[k].buffType == BuffType.wagonPower){
 										wagonHealingPower[i] = (int) (wagonHealingPower[i] + DB.legends[countNum].perkList[j].effects[k].power);
 									}
@@ -142,9 +140,8 @@ public partial class MotherBrain : MonoBehaviour {
 		}
 
 
-		float tempZ = 0.0f;
 		Vector3 tempPos = unitPreviews[(int)theSelectedUnit.unitType].myTransform.localPosition;
-		tempPos.z = tempZ;
+		tempPos.z = 0.0f;
 		unitPreviews[(int)theSelectedUnit.unitType].myTransform.localPosition = tempPos;
 		// A nightOnly mcgraw preview is turned west and given the same werewolf mode so its art
 		// matches the unit on the board.
@@ -570,7 +567,6 @@ public partial class MotherBrain : MonoBehaviour {
 			// score to beat.
 			bestStoredComparisonScore = -10000;
 			Tile foundSpot = null;
-			int storedPriority = 0;
 			for (i = 0; i < buildPositions[bestPriority].validTiles.Length; i ++){
 				if (buildPositions[bestPriority].validTiles[i] != null){
 					if (foundSpot == null){
