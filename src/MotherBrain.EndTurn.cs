@@ -185,9 +185,9 @@ public IEnumerator fight (Unit attacker,Unit defender,bool AItriggered) {
 		// hamedoChance of 100 always triggers.
 		if (defender.hamedoChance > 0 && Random.Range(1,101) <= defender.hamedoChance && defender.canCounter && attacker.isCounterable && validTarget(defender,attacker)) {
 			defender.calculateDamage(attacker,false);
-			Unit noob = attacker;
+			Unit previousAttacker = attacker;
 			attacker = defender;
-			defender = noob;
+			defender = previousAttacker;
 			counterattacked = true;
 		}
 		hitEffectPosition = defender.myTransform.position + new Vector3(0,3.2f,0);
@@ -373,9 +373,9 @@ public IEnumerator fight (Unit attacker,Unit defender,bool AItriggered) {
 		if (counterattacked) {
 			// Undo the hamedo swap so the end-of-fight bookkeeping below freezes the unit that
 			// started the fight, not the one that struck first.
-			Unit noob = attacker;
+			Unit previousAttacker = attacker;
 			attacker = defender;
-			defender = noob;
+			defender = previousAttacker;
 		}
 		
 		//Show unit as used.

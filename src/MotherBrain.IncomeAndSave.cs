@@ -279,11 +279,10 @@ public partial class MotherBrain:MonoBehaviour
     			if (grid.row[h].column[w])
     			{
     				tempTile = grid.row[h].column[w];
-			    	int temp = 0;
-					temp = (int)tempTile.terrain;
+			    	int terrainNumber = (int)tempTile.terrain;
 					// Each cell writes its terrain number followed by its variant. An empty cell
 					// writes "01".
-					chunkTerrain = chunkTerrain+temp.ToString();
+					chunkTerrain = chunkTerrain+terrainNumber.ToString();
 					chunkTerrain = chunkTerrain+tempTile.variant;
 				}
 				else
@@ -325,12 +324,11 @@ public partial class MotherBrain:MonoBehaviour
     				tempTile = grid.row[h].column[w];
 					if (tempTile.building)
 					{
-						int temp2 = 0;
-						temp2 = (int)tempTile.building.buildingType;
+						int buildingTypeNumber = (int)tempTile.building.buildingType;
 						if (chunkBuildings != string.Empty)
 							chunkBuildings = chunkBuildings+"|";
 						// Each building is row|column|type|faction|health, in row-major order.
-						chunkBuildings = chunkBuildings+h.ToString()+"|"+w.ToString()+"|"+temp2.ToString()+"|"+tempTile.building.faction.ToString()+"|"+tempTile.building.health.ToString();
+						chunkBuildings = chunkBuildings+h.ToString()+"|"+w.ToString()+"|"+buildingTypeNumber.ToString()+"|"+tempTile.building.faction.ToString()+"|"+tempTile.building.health.ToString();
 					}
 				}
     		}
@@ -350,8 +348,7 @@ public partial class MotherBrain:MonoBehaviour
     				tempTile = grid.row[h].column[w];
 					if (tempTile.unit)
 					{
-						int temp3 = 0;
-						temp3 = (int)tempTile.unit.unitType;
+						int unitTypeNumber = (int)tempTile.unit.unitType;
 						if (chunkUnits != string.Empty)
 							chunkUnits = chunkUnits+"|";
 						string tapped = "0";
@@ -359,7 +356,7 @@ public partial class MotherBrain:MonoBehaviour
 							tapped = "1";
 						// Each unit is row|column|type|faction|health|done, with done "1" if the
 						// unit has already acted this turn.
-						chunkUnits = chunkUnits+h.ToString()+"|"+w.ToString()+"|"+temp3.ToString()+"|"+tempTile.unit.faction.ToString()+"|"+tempTile.unit.health.ToString()+"|"+tapped;
+						chunkUnits = chunkUnits+h.ToString()+"|"+w.ToString()+"|"+unitTypeNumber.ToString()+"|"+tempTile.unit.faction.ToString()+"|"+tempTile.unit.health.ToString()+"|"+tapped;
 						if (tempTile.unit.defending)
 						{
 							if (chunkDefending != string.Empty)
@@ -383,18 +380,18 @@ public partial class MotherBrain:MonoBehaviour
     	else if (!day)
     		chunkTerrain = chunkTerrain+"*0*";
     	
-    	string temp4 = string.Empty;
+    	string chunkCinematic = string.Empty;
     	for (int i = 0; i < cinematicTiles.Length; i++)
     	{
     		// Unused cinematic slots hold (-1,-1) and are omitted. Stored entries are index|x|y.
     		if (cinematicTiles[i] != new Vector2(-1,-1))
     		{
-    			if (temp4 != string.Empty)
-					temp4 = temp4+"|";
-				temp4 = temp4+i.ToString()+"|"+cinematicTiles[i].x.ToString()+"|"+cinematicTiles[i].y.ToString();
+    			if (chunkCinematic != string.Empty)
+					chunkCinematic = chunkCinematic+"|";
+				chunkCinematic = chunkCinematic+i.ToString()+"|"+cinematicTiles[i].x.ToString()+"|"+cinematicTiles[i].y.ToString();
     		}
     	}
-    	chunkTerrain = chunkTerrain+temp4;
+    	chunkTerrain = chunkTerrain+chunkCinematic;
     	chunkTerrain = chunkTerrain+"*";
     	
     	chunkTerrain = chunkTerrain+chunkDefending;

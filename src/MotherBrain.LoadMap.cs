@@ -136,9 +136,8 @@ public partial class MotherBrain : MonoBehaviour
             if (damagePreviewFlashTimer <= 0)
             {
                 damagePreviewFlashTimer = 0.3f;
-                newAlpha = 1;
                 newColor = damagePreviewFlash.material.color;
-                newColor.a = newAlpha;
+                newColor.a = 1;
                 damagePreviewFlash.material.color = newColor;
             }
         }
@@ -154,9 +153,8 @@ public partial class MotherBrain : MonoBehaviour
         {
             // A very negative depth puts this GUI above other OnGUI drawing.
             GUI.depth = -9999999;
-            float newAlpha = fadeAlpha;
             Color newColor = GUI.color;
-            newColor.a = newAlpha;
+            newColor.a = fadeAlpha;
             GUI.color = newColor;
             GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), tex);
         }
@@ -230,25 +228,24 @@ public partial class MotherBrain : MonoBehaviour
         // With a unit given, only that unit is updated, and no effect plays.
         if (specificUnit != null)
         {
-            Unit specificUnit2 = specificUnit as Unit;
             if (day)
             {
-                specificUnit2.movementRange = specificUnit2.baseMovementRange + specificUnit2.bonusMoveDay;
-                if (specificUnit2.unitType == UnitType.werewolf)
+                specificUnit.movementRange = specificUnit.baseMovementRange + specificUnit.bonusMoveDay;
+                if (specificUnit.unitType == UnitType.werewolf)
                 {
-                    specificUnit2.canAttack = false;
-                    specificUnit2.canCounter = false;
+                    specificUnit.canAttack = false;
+                    specificUnit.canCounter = false;
                     specificUnit.canCapture = false;
                 }
             }
             else if (!day)
             {
-                specificUnit2.movementRange = specificUnit2.baseMovementRange + specificUnit2.bonusMoveAtNight;
-                if (specificUnit2.unitType == UnitType.werewolf)
+                specificUnit.movementRange = specificUnit.baseMovementRange + specificUnit.bonusMoveAtNight;
+                if (specificUnit.unitType == UnitType.werewolf)
                 {
-                    specificUnit2.canAttack = true;
-                    specificUnit2.canCounter = true;
-                    specificUnit2.canCapture = true;
+                    specificUnit.canAttack = true;
+                    specificUnit.canCounter = true;
+                    specificUnit.canCapture = true;
                 }
             }
         }
@@ -446,24 +443,24 @@ public partial class MotherBrain : MonoBehaviour
         if (strs[4] != string.Empty)
         {
             mapData = strs[4].Split('|');
-            int indie;
+            int faction;
             int type;
             // Unit records are 6 values each: row, column, prefab index, faction, health and a
             // turn-done flag.
             for (int i = 0; i < mapData.Length; i += 6)
             {
                 type = int.Parse(mapData[i + 2]);
-                indie = int.Parse(mapData[i + 3]);
+                faction = int.Parse(mapData[i + 3]);
                 // Prefab 30 stands for the faction's legend unit and is replaced by that legend's
                 // prefab, except in the editor.
                 if ((type == 30) && (!editorMode))
                 {
-                    type = DB.legends[(int)legends[(indie - 1)]].unitPrefab;
+                    type = DB.legends[(int)legends[(faction - 1)]].unitPrefab;
                 }
                 tempGO = Instantiate(unitPrefabs[type]) as GameObject;
                 Unit newUnit = tempGO.GetComponent(typeof(Unit)) as Unit;
                 newUnit.DB = DB;
-                newUnit.faction = indie;
+                newUnit.faction = faction;
                 newUnit.health = int.Parse(mapData[i + 4]);
                 newUnit.updateHealthBar();
                 tempTile = grid.row[int.Parse(mapData[i])].column[int.Parse(mapData[i + 1])];
@@ -503,7 +500,7 @@ public partial class MotherBrain : MonoBehaviour
             // tile, so this field is read after the units are placed.
             for (int i = 0; i < mapData.Length; i += 2)
             {
-                Unit defenderUnit = grid.row[int.Parse(mapData[i])].column[int.Parse(mapData[i + 1])].unit as Unit;
+                Unit defenderUnit = grid.row[int.Parse(mapData[i])].column[int.Parse(mapData[i + 1])].unit;
                 defenderUnit.defending = true;
             }
         }
@@ -514,7 +511,7 @@ public partial class MotherBrain : MonoBehaviour
             // Snake oil records are 4 values each: row, column, turns left and power.
             for (int i = 0; i < mapData.Length; i += 4)
             {
-                Unit oilUnit = grid.row[int.Parse(mapData[i])].column[int.Parse(mapData[i + 1])].unit as Unit;
+                Unit oilUnit = grid.row[int.Parse(mapData[i])].column[int.Parse(mapData[i + 1])].unit;
                 oilUnit.snakeOilTurns = int.Parse(mapData[i + 2]);
                 oilUnit.snakeOilPower = float.Parse(mapData[i + 3]);
             }

@@ -248,16 +248,16 @@ public partial class MotherBrain : MonoBehaviour{
       }else if(unitPurchaseMode){
        // Unit purchase raycast select
        if(Physics.Raycast(ray, out hit, 10, unitPurchaseMask)){
-        UnitPurchaseSlot ob = hit.transform.GetComponent<UnitPurchaseSlot>();
-        ob.pulse();
+        UnitPurchaseSlot slot = hit.transform.GetComponent<UnitPurchaseSlot>();
+        slot.pulse();
         // First tap on a slot considers that unit, a second tap on the same slot buys it if money
         // for the active faction covers truePrice, otherwise it plays the refusal sound.
-        if(consideringPurchase != ob.myUnit){
-         considerPurchase(ob.myUnit);
-        }else if(consideringPurchase == ob.myUnit && money[activeFaction-1] >= truePrice){
+        if(consideringPurchase != slot.myUnit){
+         considerPurchase(slot.myUnit);
+        }else if(consideringPurchase == slot.myUnit && money[activeFaction-1] >= truePrice){
          purchaseTutorial = true;
          confirmPurchase();
-        }else if(consideringPurchase == ob.myUnit){ // There is not enough to purchase
+        }else if(consideringPurchase == slot.myUnit){ // There is not enough to purchase
          soundPool.Play(40);
         }
        }else if(showCancelButton && Physics.Raycast(ray, out hit, 10, cancelMask)){ // Cancel purchasing process
@@ -273,19 +273,18 @@ public partial class MotherBrain : MonoBehaviour{
        }
        return;
       }else if(!finalizingPurchase && !conningCliff && !attackingBuilding && !attackingUnit && !undoAvailable && Physics.Raycast(ray,out hit,10,menuMask)){
-       Transform m = hit.transform;
+       Transform menuItem = hit.transform;
        // "next" with no available units does nothing and still returns, so the tap never reaches
        // the board.
-       if(m.name == "next" && availableUnitCount > 0){
+       if(menuItem.name == "next" && availableUnitCount > 0){
         selectNextUnit();
-       }else if(m.name != "next"){
+       }else if(menuItem.name != "next"){
         if(selectedUnit){deselect();}
         if(endTurnHelper){
          // y of 2 moves the helper out of view while the menu is open; showTurnEnd sets it back to
          // 0.
-         int r = 2;
          Vector3 helperPosition = endTurnHelper.localPosition;
-         helperPosition.y = r;
+         helperPosition.y = 2;
          endTurnHelper.localPosition = helperPosition;
         }
         soundPool.Play(2); // Open corner menu
@@ -563,9 +562,8 @@ public partial class MotherBrain : MonoBehaviour{
   // Raising the end-turn helper only for a human player once no units can act.
   if(players[activeFaction-1] == PlayerStatus.player && availableUnitCount == 0){
    if(endTurnHelper){
-    int r = 0;
     Vector3 helperPosition = endTurnHelper.localPosition;
-    helperPosition.y = r;
+    helperPosition.y = 0;
     endTurnHelper.localPosition = helperPosition;
    }
   }

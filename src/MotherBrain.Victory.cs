@@ -29,9 +29,8 @@ public partial class MotherBrain : MonoBehaviour {
 				// fade-in starts from zero.
 				if(portraitSlots[i].rend.material.color.a <= 0) // Check if complete and handle the timing for it
 				{
-					int tempInt = 0;
 					tempColor = portraitSlots[i].rend.material.color;
-					tempColor.a = tempInt;
+					tempColor.a = 0;
 					portraitSlots[i].rend.material.color = tempColor;	
 					
 					portraitSlots[i].rend.enabled = false;
@@ -53,9 +52,8 @@ public partial class MotherBrain : MonoBehaviour {
 				
 					if(portraitSlots[i].rend.material.color.a >= 1) // Check if complete and handle the timing for it
 					{
-						float tempFloat2 = 1f;
 						tempColor = portraitSlots[i].rend.material.color;
-						tempColor.a = tempFloat2;
+						tempColor.a = 1f;
 						portraitSlots[i].rend.material.color = tempColor;	
 					}
 				}
@@ -71,9 +69,8 @@ public partial class MotherBrain : MonoBehaviour {
 				
 				if(portraitSlots[i].rend.material.color.r < 0.5f)
 				{
-					float tempFloat2 = 0.5f;
 					tempColor = portraitSlots[i].rend.material.color;
-					tempColor.r = tempFloat2;
+					tempColor.r = 0.5f;
 					portraitSlots[i].rend.material.color = tempColor;	
 				}
 				
@@ -96,9 +93,8 @@ public partial class MotherBrain : MonoBehaviour {
 				
 				if(portraitSlots[i].rend.material.color.r > 1) // Check if complete and handle the timing for it
 				{
-					int tempInt = 1;
 					tempColor = portraitSlots[i].rend.material.color;
-					tempColor.r = tempInt;
+					tempColor.r = 1;
 					portraitSlots[i].rend.material.color = tempColor;	
 				}
 				
@@ -119,9 +115,8 @@ public partial class MotherBrain : MonoBehaviour {
 			{
 				if(portraitSlots[i].tran.localPosition.y != 0.5f)
 				{
-					float tempFloat = 0.5f;
 					Vector3 tempPos = portraitSlots[i].tran.localPosition;
-					tempPos.y = tempFloat;
+					tempPos.y = 0.5f;
 					portraitSlots[i].tran.localPosition = tempPos;	
 				}
 			}
@@ -129,9 +124,8 @@ public partial class MotherBrain : MonoBehaviour {
 			{
 				if(portraitSlots[i].tran.localPosition.y != 0)
 				{
-					int tempInt = 0;
 					Vector3 tempPos = portraitSlots[i].tran.localPosition;
-					tempPos.y = tempInt;
+					tempPos.y = 0;
 					portraitSlots[i].tran.localPosition = tempPos;	
 				}
 			}
@@ -149,9 +143,8 @@ public partial class MotherBrain : MonoBehaviour {
 					
 					if(Mathf.Abs(portraitSlots[i].defaultPosition - portraitSlots[i].tran.localPosition.x) <= 0.01f) // Check if complete and handle the timing for it
 					{
-						float tempFloat2 = portraitSlots[i].defaultPosition;
 						tempPos = portraitSlots[i].tran.localPosition;
-						tempPos.x = tempFloat2;
+						tempPos.x = portraitSlots[i].defaultPosition;
 						portraitSlots[i].tran.localPosition = tempPos;
 					}	
 				}	
@@ -408,37 +401,32 @@ public partial class MotherBrain : MonoBehaviour {
 		
 			if(DB.activeStoryChapter == 1)
 			{
-				var tempFloat = 1;
 				Vector3 tempVect = achievementCommunication.position;
-				tempVect.x = tempFloat;
+				tempVect.x = 1;
 				achievementCommunication.position = tempVect;
 			}
 			else if(DB.activeStoryChapter == 10)
 			{
-				var tempFloat = 2;
 				Vector3 tempVect = achievementCommunication.position;
-				tempVect.x = tempFloat;
+				tempVect.x = 2;
 				achievementCommunication.position = tempVect;
 			}
 			else if(DB.activeStoryChapter == 14)
 			{
-				var tempFloat = 3;
 				Vector3 tempVect = achievementCommunication.position;
-				tempVect.x = tempFloat;
+				tempVect.x = 3;
 				achievementCommunication.position = tempVect;
 			}
 			else if(DB.activeStoryChapter == 21)
 			{
-				var tempFloat = 4;
 				Vector3 tempVect = achievementCommunication.position;
-				tempVect.x = tempFloat;
+				tempVect.x = 4;
 				achievementCommunication.position = tempVect;
 			}
 			else if(DB.activeStoryChapter == 24)
 			{
-				var tempFloat = 5;
 				Vector3 tempVect = achievementCommunication.position;
-				tempVect.x = tempFloat;
+				tempVect.x = 5;
 				achievementCommunication.position = tempVect;
 			}
 		}
@@ -446,9 +434,8 @@ public partial class MotherBrain : MonoBehaviour {
 		{
 			if(win)
 			{
-				var tempFloat = 6;
 				Vector3 tempVect = achievementCommunication.position;
-				tempVect.x = tempFloat;
+				tempVect.x = 6;
 				achievementCommunication.position = tempVect;
 			}
 		}
@@ -509,8 +496,7 @@ public partial class MotherBrain : MonoBehaviour {
 						var parameters = new Dictionary<string,object>();
 				    	parameters.Add("Deaths", deathsByPlayer);
 				    	parameters.Add("TurnsTaken", currentRound);
-				    	var tempPortrait0 = (int)legends[0];
-				    	parameters.Add("Legend", tempPortrait0);
+				    	parameters.Add("Legend", (int)legends[0]);
 						var eventName = "Story_" + DB.activeStoryChapter;
 						Analytics.CustomEvent(eventName, parameters);
 					}
@@ -531,8 +517,7 @@ public partial class MotherBrain : MonoBehaviour {
 						var parameters = new Dictionary<string,object>();
 				    	parameters.Add("Deaths", deathsByPlayer);
 				    	parameters.Add("TurnsTaken", currentRound);
-				    	var tempPortrait0 = (int)legends[0];
-				    	parameters.Add("Legend", tempPortrait0);
+				    	parameters.Add("Legend", (int)legends[0]);
 						var eventName = "Challenge_" + DB.activeChallengeChapter;
 						Analytics.CustomEvent(eventName, parameters);
 				}
@@ -581,9 +566,8 @@ public partial class MotherBrain : MonoBehaviour {
 		this.musicSpeaker.Play();
 		
 		{
-			float tempFloat = 0.32f;
 			Vector3 tempPos = victoryScreenRoot.localPosition;
-			tempPos.y = tempFloat;
+			tempPos.y = 0.32f;
 			victoryScreenRoot.localPosition = tempPos;
 		}
 		
@@ -642,9 +626,8 @@ public partial class MotherBrain : MonoBehaviour {
 			this.neededXP = DB.levelUpTable[DB.legends[(int)legends[0]].level-1];
 			
 			{
-				var tempInt = 0;
 				Vector3 tempPos = xpBars[1].localScale;
-				tempPos.x = tempInt;
+				tempPos.x = 0;
 				xpBars[1].localScale = tempPos;
 			
 				// currentXP and neededXP set the fill fraction, e.g. 150 of 300 gives a bar scale
@@ -672,9 +655,8 @@ public partial class MotherBrain : MonoBehaviour {
 				
 				if(xpBars[1].localScale.x > 1)
 				{
-					tempFloat = 1;
 					tempPos = xpBars[1].localScale;
-					tempPos.x = tempFloat;
+					tempPos.x = 1;
 					xpBars[1].localScale = tempPos;
 				}
 			}
@@ -684,9 +666,8 @@ public partial class MotherBrain : MonoBehaviour {
 			xpGainTextTran.localScale = new Vector3(0.2f,0.2f,0.2f);
 			
 			{
-				var tempFloat = 0.57f;
 				Vector3 tempPos = xpGainTextTran.localPosition;
-				tempPos.y = tempFloat;
+				tempPos.y = 0.57f;
 				xpGainTextTran.localPosition = tempPos;
 			}
 			
@@ -696,9 +677,8 @@ public partial class MotherBrain : MonoBehaviour {
 			yield return new WaitForSeconds(0.8f);
 			
 			{
-				var tempInt = -3;
 				Vector3 tempPos = xpGainTextTran.localPosition;
-				tempPos.y = tempInt;
+				tempPos.y = -3;
 				xpGainTextTran.localPosition = tempPos;
 			}
 		}
