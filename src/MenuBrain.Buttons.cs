@@ -374,7 +374,7 @@ public IEnumerator OLDMAINLOOP (float initialDelay){
     showToastWindow = true;
     string shortName = DB.legends[DB.unlockLegend].shortName;
     // Index 8 gets the all-legends message instead of the per-legend one.
-    if (DB.unlockLegend == 8)
+    if (DB.unlockLegend == (int)LegendEnum.Ghast)
    		toastField.printText("@bAll Living Legends@n are now unlocked.  In addition, you can now@b play as any legend in Story Mode.");
    	else
     	toastField.printText("@b"+shortName+"@n is now available to play in@b Challenge Mode@n and@b Custom Games.");
@@ -392,11 +392,11 @@ public IEnumerator OLDMAINLOOP (float initialDelay){
     // The level before this batch of gains indexes perkOrder; e.g. level 5 with 2 levels gained
     // reads perkOrder[3], the perk earned first. Each pass consumes one gain, so later passes show
     // the next perk.
-    int iLevel = DB.legends[(int)DB.soloLegend].level;     //level, from game - (gain #)
-    int iGained = iLevel - DB.levelsGained;
-    int iPerk = DB.legends[(int)DB.soloLegend].perkOrder[iGained];
-    string sTextToUpdateWith = DB.legends[(int)DB.soloLegend].perkList[iPerk].description;
-    toastField.printText(sTextToUpdateWith);
+    int legendLevel = DB.legends[(int)DB.soloLegend].level;     //level, from game - (gain #)
+    int perkToAnnounce = legendLevel - DB.levelsGained;
+    int perkOrder = DB.legends[(int)DB.soloLegend].perkOrder[perkToAnnounce];
+    string perkDescription = DB.legends[(int)DB.soloLegend].perkList[perkOrder].description;
+    toastField.printText(perkDescription);
     // Decrementing here lets a later call show the next gained level; the toast is shown once per
     // call.
     DB.levelsGained -= 1; 

@@ -21,9 +21,9 @@ public partial class MenuBrain : MonoBehaviour
 						// Parenting can change localScale to keep the world scale. The prefab's
 						// own local scale is saved before parenting and restored after, so the art
 						// scales with the tile.
-						Vector3 v = tempGO.transform.localScale;
+						Vector3 artScale = tempGO.transform.localScale;
 						tempGO.transform.parent = tempTile.myTransform;
-						tempGO.transform.localScale = v;
+						tempGO.transform.localScale = artScale;
 					}
 	}
 	
@@ -194,7 +194,7 @@ public partial class MenuBrain : MonoBehaviour
 						// cleared only when the index moves.
 						if (self.DB.firstClear && self.DB.legends[(int) self.DB.soloLegend].lastPlayedStoryMission < (self.DB.legends[(int) self.DB.soloLegend].storyMissions.Length - 1))
 						{
-							self.DB.legends[(int) self.DB.soloLegend].lastPlayedStoryMission = self.DB.legends[(int) self.DB.soloLegend].lastPlayedStoryMission + 1;
+							self.DB.legends[(int) self.DB.soloLegend].lastPlayedStoryMission++;
 							self.DB.firstClear = false;
 						}
 						self.showMissionSelect = true;
@@ -253,7 +253,7 @@ public partial class MenuBrain : MonoBehaviour
 						// challenge mission list and index.
 						if (self.DB.firstClear && self.DB.legends[(int) self.DB.soloLegend].lastPlayedChallengeMission < (self.DB.legends[(int) self.DB.soloLegend].challengeMissions.Length - 1))
 						{
-							self.DB.legends[(int) self.DB.soloLegend].lastPlayedChallengeMission = self.DB.legends[(int) self.DB.soloLegend].lastPlayedChallengeMission + 1;
+							self.DB.legends[(int) self.DB.soloLegend].lastPlayedChallengeMission++;
 							self.DB.firstClear = false;
 						}
 						self.showMissionSelect = true;
@@ -513,7 +513,7 @@ public partial class MenuBrain : MonoBehaviour
 					case 1:
 						return false;
 					case 2:
-						self.selectedLegendSlot = self.selectedLegendSlot - 1;
+						self.selectedLegendSlot--;
 						if (self.selectedLegendSlot < 0)
 						{
 							// Moving back from slot 0 wraps to the last non-empty slot, which is
@@ -576,7 +576,7 @@ public partial class MenuBrain : MonoBehaviour
 					case 1:
 						return false;
 					case 2:
-						self.selectedLegendSlot = self.selectedLegendSlot + 1;
+						self.selectedLegendSlot++;
 						// Moving forward wraps to slot 0 at the first empty entry. The list must
 						// therefore end with an empty entry, or the index runs past the array when
 						// the last legend is shown.

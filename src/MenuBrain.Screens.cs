@@ -249,17 +249,17 @@ public partial class MenuBrain : MonoBehaviour
         else if (customPlayerCount == 4)
             loadMap(fourPlayerMaps[selectedMap]);
 
-        float deltaZ = (mapDisplayBounds[0].position.z - mapDisplayBounds[1].position.z);
-        float deltaZ2 = (worldBorderNE.position.z - worldBorderSW.position.z);
+        float displayDepth = (mapDisplayBounds[0].position.z - mapDisplayBounds[1].position.z);
+        float mapDepth = (worldBorderNE.position.z - worldBorderSW.position.z);
 
-        float ratio = (deltaZ / deltaZ2);
+        float ratio = (displayDepth / mapDepth);
         customMapParent.localScale = (customMapParent.localScale * ratio);
 
-        float bbmX = (worldBorderNE.position.x + worldBorderSW.position.x) / 2;
-        float offX = customMapParent.position.x - bbmX;
+        float mapCentreX = (worldBorderNE.position.x + worldBorderSW.position.x) / 2;
+        float offX = customMapParent.position.x - mapCentreX;
 
-        float bbmZ = (worldBorderNE.position.z + worldBorderSW.position.z) / 2;
-        float offZ = customMapParent.position.z - bbmZ;
+        float mapCentreZ = (worldBorderNE.position.z + worldBorderSW.position.z) / 2;
+        float offZ = customMapParent.position.z - mapCentreZ;
 
         customMapParent.position = new Vector3(offX, customMapParent.position.y, offZ);
 
@@ -394,7 +394,7 @@ public partial class MenuBrain : MonoBehaviour
             toastAnimator.localScale = new Vector3(0, 0, 0);
             showToastWindow = true;
             string legendName = DB.legends[DB.unlockLegend].shortName;
-            if (DB.unlockLegend == 8)
+            if (DB.unlockLegend == (int)LegendEnum.Ghast)
                 toastField.printText("@bAll Living Legends@n are now unlocked.  In addition, you can now@b play as any legend in Story Mode.");
             else
                 toastField.printText("@b" + legendName + "@n is now available to play in@b Challenge Mode@n and@b Custom Games.");
@@ -461,8 +461,7 @@ public partial class MenuBrain : MonoBehaviour
         worldBorderNE.localPosition = (new Vector3(worldBorderNE.localPosition.x, worldBorderNE.localPosition.y, nez));
 
         string tileTypes = brokenDownMapData[0];
-        string s = string.Empty;
-        int z = 0;
+        int charIndex = 0;
         for (int r = 0; r < grid.row.Length; r++)
             for (int c = 0; c < grid.row[r].column.Length; c++)
             {
@@ -472,30 +471,29 @@ public partial class MenuBrain : MonoBehaviour
                     if (tempTile.building)
                         UnityEngine.Object.Destroy(tempTile.building.gameObject);
 
-                    int pickType = 0;
-                    s = string.Empty + tileTypes[z];
-                    pickType = UnityBuiltins.parseInt(s);
+                    string digit = string.Empty + tileTypes[charIndex];
+                    int pickType = UnityBuiltins.parseInt(digit);
                     tempTile.terrain = (TerrainType)pickType;
-                    ++z;
-                    s = string.Empty + tileTypes[z];
-                    pickType = UnityBuiltins.parseInt(s);
+                    ++charIndex;
+                    digit = string.Empty + tileTypes[charIndex];
+                    pickType = UnityBuiltins.parseInt(digit);
                     tempTile.variant = pickType;
-                    ++z;
+                    ++charIndex;
                 }
                 else
                 {
-                    z += 2;
+                    charIndex += 2;
                 }
             }
         if (brokenDownMapData[3] != string.Empty)//there are buildings
         {
             string[] structDatum = brokenDownMapData[3].Split('|');
-            for (int s2 = 0; s2 < structDatum.Length; s2 += 5)
+            for (int i = 0; i < structDatum.Length; i += 5)
             {
-                tempGO = UnityEngine.Object.Instantiate(buildingPrefabs[UnityBuiltins.parseInt(structDatum[s2 + 2])]);
+                tempGO = UnityEngine.Object.Instantiate(buildingPrefabs[UnityBuiltins.parseInt(structDatum[i + 2])]);
                 Building myBuilding = (Building)tempGO.GetComponent(typeof(Building));
-                myBuilding.faction = UnityBuiltins.parseInt(structDatum[s2 + 3]);
-                tempTile = grid.row[UnityBuiltins.parseInt(structDatum[s2])].column[UnityBuiltins.parseInt(structDatum[s2 + 1])];
+                myBuilding.faction = UnityBuiltins.parseInt(structDatum[i + 3]);
+                tempTile = grid.row[UnityBuiltins.parseInt(structDatum[i])].column[UnityBuiltins.parseInt(structDatum[i + 1])];
                 tempTile.building = myBuilding;
                 myBuilding.myTile = tempTile;
                 myBuilding.myTransform.parent = tempTile.myTransform;

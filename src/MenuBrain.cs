@@ -283,14 +283,14 @@ public partial class MenuBrain : MonoBehaviour
 
 		cameraLens.orthographicSize = defaultOrthoSize - 1f;
 
-		float rW = Screen.width;
-		float rH = Screen.height;
-		float rR = rW / rH;
+		float screenWidth = Screen.width;
+		float screenHeight = Screen.height;
+		float aspectRatio = screenWidth / screenHeight;
 
 		// excessRatio measures how much narrower than the 1.778706 reference width/height the
 		// screen is, scaled so a ratio 0.4446768 below it gives 1. Screens as wide or wider clamp
-		// to 0. Example: rR = 1.5 gives 0.2787 / 0.4447 ≈ 0.627.
-		float excessRatio = (rR - 1.778706f) * -1;
+		// to 0. Example: aspectRatio = 1.5 gives 0.2787 / 0.4447 ≈ 0.627.
+		float excessRatio = (aspectRatio - 1.778706f) * -1;
 		if (excessRatio < 0.001f) {
 			excessRatio = 0;
 		}
@@ -320,10 +320,10 @@ public partial class MenuBrain : MonoBehaviour
 
 		// Thresholds scale with screen width so a gesture needs the same share of the screen on
 		// any device. At 1000 px a drag starts after 30 px and a swipe after 80 px.
-		draggingThreshold = rW * 0.03f;
-		swipeThreshold = rW * 0.08f;
+		draggingThreshold = screenWidth * 0.03f;
+		swipeThreshold = screenWidth * 0.08f;
 		// This converts pixels to world movement: 0.0125 units per pixel at 1000 px wide.
-		dragFactor = 12.5f / rW;
+		dragFactor = 12.5f / screenWidth;
 
 		
 		music.volume = 0.35f * DB.musicVolume * DB.masterVolume;
@@ -418,8 +418,7 @@ public partial class MenuBrain : MonoBehaviour
 		// "_" marks the field as empty. Any other text is an incoming save, and it is loaded once
 		// and then the marker is restored.
 		if (CloudDataTransfer_Load.text != "_") {
-			var tempTextString = CloudDataTransfer_Load.text;
-			DB.load(tempTextString);
+			DB.load(CloudDataTransfer_Load.text);
 			CloudDataTransfer_Load.text = "_";
 		}
 	}
